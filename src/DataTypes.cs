@@ -1,0 +1,21 @@
+/*
+ * Names the scenes that Common.currentScene tracks; DataTypes holds no members.
+ */
+using UnityEngine;
+using CodeStage.AntiCheat.ObscuredTypes;
+
+public enum ScenePosition
+{
+    Intro,
+    MainMenu,
+    StagePopup,
+    InGame,
+    Loading,
+    ShopPopup,
+    MultiPlayMode
+}
+
+public class DataTypes : MonoBehaviour
+{
+    
+}

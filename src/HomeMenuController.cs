@@ -1,0 +1,13 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class HomeMenuController : MonoBehaviour {
+	
+	public AbilityInfoController abilityGraph;
+
+	void OnEnable() {
+		abilityGraph.SetLineGraph (Common.mainUserInfo.powerAbility,  
+			Common.mainUserInfo.curvedAbility, 
+			Common.mainUserInfo.accuracyAbility);
+	}
+}

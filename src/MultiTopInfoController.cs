@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MultiTopInfoController : MonoBehaviour {
+	void Start () {
+	}
+	
+	void Update () {	
+	}
+}
