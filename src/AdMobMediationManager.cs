@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SocialPlatforms;
-using UnityEngine.UI;
 
 public class AdMobMediationManager : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 using SA.Common.Pattern;
 using Facebook.Unity;
 using CodeStage.AntiCheat;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
 using SA.Common.Pattern;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class ChageDiaCoinController : MonoBehaviour
 {

@@ -11,8 +11,6 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.Advertisements;
-using Assets.Scripts.GameCommon.GUI;
-using Assets.FlatBuffers;
 using System.Collections.Generic;
 using Assets.Scripts.Util;
 using System.Diagnostics;

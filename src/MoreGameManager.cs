@@ -2,10 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using CodeStage.AntiCheat.Storage;
 using CodeStage.AntiCheat.ObscuredTypes;
 using LitJson;
-using UnityEngine.UI;
 
 public class MoreGameManager : MonoBehaviour
 {

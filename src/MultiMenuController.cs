@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using UM_ExampleScene_Additiom;
 using SA.Common.Pattern;
 using System.Collections.Generic;
 using Assets.Scripts.Util;

@@ -4,20 +4,15 @@ using System.Text;
 using LitJson;
 using CodeStage.AntiCheat.ObscuredTypes;
 
-using SA.GoogleDoc;
 using System;
 
 using SA.Common.Pattern;
-using SA.Foundation.Templates;
 
-using SA.Foundation.Events;
 using SA.Common.Models;
-using SA.WindowsAPI.UWP.ButtonActions;
 
 using Assets.Scripts.Util;
 
 using Facebook.Unity;
-using Assets.Scripts.Share;
 
 public class NetworkManager : MonoBehaviour {
 
