@@ -29,7 +29,7 @@ public class CareerTopInfoController : MonoBehaviour
     {
         singleStageInfoGroup.SetActive(Common.gamePlayMode == GamePlayMode.Single_Stage);
         minigameInfoGroup.SetActive(Common.gamePlayMode == GamePlayMode.Single_Mini);
-        multiGameInfoGroup.SetActive(Common.gamePlayMode >= GamePlayMode.Multi_DeathMatch && Common.gamePlayMode <= GamePlayMode.Multi_FriendBattle);
+        multiGameInfoGroup.SetActive(Common.gamePlayMode >= GamePlayMode.Multi_0 && Common.gamePlayMode <= GamePlayMode.Multi_4);
         ballSpeedInfoGroup.SetActive(false);
     }
 
@@ -83,9 +83,9 @@ public class CareerTopInfoController : MonoBehaviour
 
         singleStageInfoGroup.SetActive(Common.gamePlayMode == GamePlayMode.Single_Stage);
         minigameInfoGroup.SetActive(Common.gamePlayMode == GamePlayMode.Single_Mini);
-        multiGameInfoGroup.SetActive(Common.gamePlayMode >= GamePlayMode.Multi_DeathMatch && Common.gamePlayMode <= GamePlayMode.Multi_FriendBattle);
+        multiGameInfoGroup.SetActive(Common.gamePlayMode >= GamePlayMode.Multi_0 && Common.gamePlayMode <= GamePlayMode.Multi_4);
 
-        if (Common.gamePlayMode >= GamePlayMode.Multi_DeathMatch && Common.gamePlayMode <= GamePlayMode.Multi_FriendBattle)
+        if (Common.gamePlayMode >= GamePlayMode.Multi_0 && Common.gamePlayMode <= GamePlayMode.Multi_4)
         {
             playerIcons[0].mainTexture = NetworkManager.Instance.mainUserIcon;
             playerIcons[1].mainTexture = NetworkManager.Instance.rivalUserIcon;

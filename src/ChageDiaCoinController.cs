@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
 using SA.Common.Pattern;
 using UnityEngine;
+using Assets.Scripts.Util;
 
 public class ChageDiaCoinController : MonoBehaviour
 {
@@ -31,7 +32,7 @@ public class ChageDiaCoinController : MonoBehaviour
         {
             purchaseShopData.Add(GameDataBase.GetInstance().shopDatase[i]);
 
-            if (GameDataBase.GetInstance().shopDatase[i].type == ShopData.ItemType.Cash)
+            if (GameDataBase.GetInstance().shopDatase[i].type == ShopData.ChargeType._Dia)
             {
                 diaButtons[i].name = i.ToString();
                 diaButtons[i].transform.Find("TitleLabel").GetComponent<UILabel>().text = string.Format(StringDatabase.GetString("UI_RestorePurchasesCash"), GameDataBase.GetInstance().shopDatase[i].totalValue.ToString("#,##0"));

@@ -7,7 +7,7 @@ using CodeStage.AntiCheat.ObscuredTypes;
 public enum ScenePosition
 {
     Intro,
-    MainMenu,
+    MainLobby,
     StagePopup,
     InGame,
     Loading,

@@ -112,7 +112,7 @@ public class FacebookManager : MonoBehaviour
 	public void LogAppEventBattle(GamePlayMode gamePlayMode)
 	{
 		string eventName = string.Empty;
-		if (gamePlayMode >= GamePlayMode.Athome && gamePlayMode <= GamePlayMode.torch && Prefs.GetBoolean(PrefsKeys.isFirstPVP, true))
+		if (gamePlayMode >= GamePlayMode.Multi_0 && gamePlayMode <= GamePlayMode.Multi_4 && Prefs.GetBoolean(PrefsKeys.isFirstPVP, true))
 		{
 			eventName = "PVP";
 			Prefs.SetBoolean(PrefsKeys.isFirstPVP, false);

@@ -154,11 +154,11 @@ public class MainLobbyManager : MonoBehaviour
     void Start()
     {
         // A null stage means no game has been played this session. Unity runs OnEnable, and so
-        // EnterLobby, before Start; if EnterLobby already picked the same menu, this call returns
-        // early.
+        // EnterLobby, before Start; home is only the fallback when EnterLobby picked no menu.
         if (Common.currentStageData == null)
         {
-            OnClickedMainButton(new GameObject("HOME"));
+            if (selectedMainMenu == MainMenu.SIZE)
+                OnClickedMainButton(new GameObject("HOME"));
 
             Common.gamePlayMode = GamePlayMode.Size;
         }
@@ -169,11 +169,11 @@ public class MainLobbyManager : MonoBehaviour
             // when the jump value is not honored.
             if (GameManager.Instance.jumpSelectedLobbyMenuType != MainMenu.SIZE)
             {
-                if (Common.gamePlayMode == GamePlayMode.Single)
+                if (Common.gamePlayMode == GamePlayMode.Single_Stage)
                     OnClickedMainButton(new GameObject("STAGE"));
                 else if (Common.gamePlayMode == GamePlayMode.Single_Mini)
                     OnClickedMainButton(new GameObject("HOME"));
-                else if (Common.gamePlayMode >= GamePlayMode.Multi_Easy && Common.gamePlayMode <= GamePlayMode.Multi_Normal_4)
+                else if (Common.gamePlayMode >= GamePlayMode.Multi_0 && Common.gamePlayMode <= GamePlayMode.Multi_4)
                     OnClickedMainButton(new GameObject("MULTI"));
             }
 
@@ -417,7 +417,7 @@ public class MainLobbyManager : MonoBehaviour
 
         //MINIGAME, MULTI 로비 진입은 항상 광고 출력
         if (Common.gamePlayMode == GamePlayMode.Single_Mini
-            || (Common.gamePlayMode >= GamePlayMode.Multi_Easy && Common.gamePlayMode <= GamePlayMode.Multi_Normal_4))
+            || (Common.gamePlayMode >= GamePlayMode.Multi_0 && Common.gamePlayMode <= GamePlayMode.Multi_4))
         {
             isShowInterstitialAd = true;
         }

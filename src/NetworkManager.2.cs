@@ -527,7 +527,7 @@ public class NetworkManager : MonoBehaviour {
 	}
 
     //상대방 user info 패킷에서 장착 아이템과 국가 코드를 읽음
-    private static bool TryReadPlayerInfo(JsonData jsonData, int[] equipItemIndexs, out string countryCode)
+    private static bool TryReadPlayerInfo(JsonData jsonData, ObscuredInt[] equipItemIndexs, out string countryCode)
     {
         int ball, hair, glasses, top, bottom, socks, shoes, body, hairColor;
         try

@@ -327,7 +327,7 @@ public class SettingContainer : MonoBehaviour {
 	}
 
 	public void OnZenDeskURLOpen () {
-		if (Common.GetSystemLanguage() == Assets.Scripts.Util.LanguageType.Korean) {
+		if (Common.GetSystemLanguage() == LanguageType.Korean) {
 			Application.OpenURL("https://help.example/hc/ko");
 		} else {
 			Application.OpenURL("https://help.example/hc/en-us");

@@ -247,7 +247,7 @@ public class SocialManager : MonoBehaviour
             return;
         }
 
-        if (gamePlayMode == GamePlayMode.Single_0)
+        if (gamePlayMode == GamePlayMode.Single_Stage)
         {
             int totalStage = 0;
             for (int i = 0; i < Common.mainUserInfo.stageStars.Length; i++)

@@ -19,6 +19,8 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         int Value => hidden ^ key;
         public static implicit operator ObscuredInt(int value) => new ObscuredInt(value);
         public static implicit operator int(ObscuredInt v) => v.Value;
+        public static explicit operator uint(ObscuredInt v) => (uint)v.Value;
+        public static explicit operator float(ObscuredInt v) => v.Value;
         public static ObscuredInt operator ++(ObscuredInt v) => new ObscuredInt(v.Value + 1);
         public static ObscuredInt operator --(ObscuredInt v) => new ObscuredInt(v.Value - 1);
         public bool Equals(ObscuredInt other) => Value == other.Value;

@@ -1,0 +1,103 @@
+// The engine's part of the game: runs the frames, takes the player's input (taps, the back key,
+// swipes) and tells what the screen shows. Program reads the commands; tests call it directly.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+
+namespace Host
+{
+    public static class Game
+    {
+        public const float FrameTime = 1f / 30f;
+
+        /// <summary>Registers the scenes and prefabs and loads the first scene, as the phone starts the app.</summary>
+        public static void Start()
+        {
+            Engine.Reset();
+            Scenes.Register();
+            Engine.LoadScene("Intro");
+            Wait(0.2f);
+        }
+
+        public static void Wait(float seconds)
+        {
+            for (float t = 0; t < seconds - 1e-4f; t += FrameTime) Engine.Step(FrameTime);
+        }
+
+        static string Path(Transform t) => t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
+
+        static string Text(GameObject go)
+        {
+            UILabel label = go.GetComponentInChildren<UILabel>();
+            return label == null ? string.Empty : label.text;
+        }
+
+        static List<UIButton> Buttons() => Engine.SceneObjects
+            .Where(g => g.activeInHierarchy)
+            .Select(g => g.GetComponent<UIButton>())
+            .Where(b => b != null && b.enabled)
+            .ToList();
+
+        /// <summary>Taps the active button of that name, path, or text; false when there is none.</summary>
+        public static bool Click(string name)
+        {
+            List<UIButton> buttons = Buttons();
+            UIButton button = buttons.LastOrDefault(b => b.name == name || Path(b.transform).EndsWith("/" + name))
+                ?? buttons.LastOrDefault(b => Text(b.gameObject) == name);
+            if (button == null) return false;
+            button.OnClick();
+            Wait(0.2f);
+            return true;
+        }
+
+        public static void Back()
+        {
+            Input.PressKey(KeyCode.Escape);
+            Wait(0.2f);
+        }
+
+        /// <summary>Drags a finger through the points, one frame each (screen pixels, origin bottom left).</summary>
+        public static void Swipe(IList<Vector2> points)
+        {
+            foreach (Vector2 p in points)
+            {
+                Input.SetPointer(true, p);
+                Engine.Step(FrameTime);
+            }
+            Input.SetPointer(false, points[points.Count - 1]);
+            Engine.Step(FrameTime);
+            Wait(0.2f);
+        }
+
+        static string Clean(string s) => s.Replace("\n", " / ");
+
+        /// <summary>What the screen shows: dialogs, open panels, labels, buttons, and in a match the targets.</summary>
+        public static string Screen()
+        {
+            StringBuilder sb = new StringBuilder();
+            GameObject[] shown = Engine.SceneObjects.Where(g => g.activeInHierarchy).ToArray();
+            sb.AppendLine("scene: " + Engine.CurrentScene);
+            foreach (DialogController d in shown.Select(g => g.GetComponent<DialogController>()).Where(d => d != null))
+                sb.AppendLine("dialog: " + Clean(d.titleLabel.text) + " | " + Clean(d.contextLabel.text));
+            sb.AppendLine("open: " + string.Join(", ", shown.Where(g => g.GetComponent<UIPanel>() != null).Select(g => g.name)));
+            sb.AppendLine("labels: " + string.Join(" | ", shown.Select(g => g.GetComponent<UILabel>())
+                .Where(l => l != null && l.text.Length > 0).Select(l => l.transform.parent.name + "/" + l.name + "=" + Clean(l.text))));
+            sb.AppendLine("buttons: " + string.Join(" ", Buttons().Select(b => b.name.EndsWith("(Clone)") && Text(b.gameObject).Length > 0 ? "\"" + Text(b.gameObject) + "\"" : b.name)));
+            if (InGameManager.Instance != null && StageController._instance != null && InGameManager.Instance.mainCamera.gameObject.activeInHierarchy)
+            {
+                Camera cam = InGameManager.Instance.mainCamera;
+                sb.AppendLine("targets: " + string.Join(" ", StageController._instance.targetObjects
+                    .Where(t => t.GetComponent<TargetController>().IsEnableTarget())
+                    .Select(t =>
+                    {
+                        TargetController target = t.GetComponent<TargetController>();
+                        Vector3 s = cam.WorldToScreenPoint(target.targetCenter != null ? target.targetCenter.position : t.transform.position);
+                        return t.name + "@" + (int)s.x + "," + (int)s.y;
+                    })));
+            }
+            return sb.ToString();
+        }
+    }
+}

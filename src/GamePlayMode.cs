@@ -1,0 +1,15 @@
+/*
+ * Names the ways a game is played: a career stage, the mini-game, and the five multiplayer tiers.
+ * Multi_0 must stay at 2, since the multiplayer code finds a tier by (int)mode - 2.
+ */
+public enum GamePlayMode
+{
+    Single_Stage,
+    Single_Mini,
+    Multi_0,
+    Multi_1,
+    Multi_2,
+    Multi_3,
+    Multi_4,
+    Size
+}

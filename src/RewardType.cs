@@ -1,0 +1,8 @@
+/*
+ * Names what a daily reward pays.
+ */
+public enum RewardType
+{
+    Gold,
+    Dia
+}
