@@ -64,8 +64,11 @@ namespace UnityEngine
         public static void RegisterScene(string name, Action build) => scenes[name] = build;
         public static void RegisterPrefab(string path, Func<GameObject> build) => prefabBuilders[path] = build;
 
+        /// <summary>Forgets every object, scene and prefab, as a fresh start of the app would.</summary>
         public static void Reset()
         {
+            foreach (GameObject go in objects) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
+            foreach (GameObject go in prefabs.Values) go.destroyed = true;
             objects.Clear(); scenes.Clear(); prefabBuilders.Clear(); prefabs.Clear(); coroutines.Clear();
             invokes.Clear(); pendingDestroys.Clear(); loads.Clear(); builtRoots.Clear(); Exceptions.Clear();
             deferDepth = 0; fixedTime = 0; BuildingAsset = false; CurrentScene = string.Empty;

@@ -1,6 +1,8 @@
 // Stand-in for Unity's WWW and WWWForm: real HTTP requests and file:// reads, done in the
-// background while the frames run. A setting (STUB_WEB_SERVER) sends every request for a host
-// other than this machine to the local replacement of the game's web servers, keeping the path.
+// background; the first look at isDone waits for the answer (at most the 10 s timeout), so the
+// frames, which the host runs faster than real time, see the same answer in every run. A setting
+// (STUB_WEB_SERVER) sends every request for a host other than this machine to the local
+// replacement of the game's web servers, keeping the path.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,7 +28,7 @@ namespace UnityEngine
 
         public string url { get; }
         public override bool keepWaiting => !isDone;
-        public bool isDone => task.IsCompleted;
+        public bool isDone { get { task.Wait(); return true; } }
         public string error => isDone ? failure : null;
         public byte[] bytes => isDone ? result ?? new byte[0] : new byte[0];
         public string text => isDone && result != null ? Encoding.UTF8.GetString(result) : string.Empty;
