@@ -73,7 +73,7 @@ namespace Host
 
         static string Clean(string s) => s.Replace("\n", " / ");
 
-        /// <summary>What the screen shows: dialogs, open panels, labels, buttons, and in a match the targets.</summary>
+        /// <summary>What the screen shows: dialogs, open panels, labels, sprites (name, and width when not 100), buttons, and in a match the targets.</summary>
         public static string Screen()
         {
             StringBuilder sb = new StringBuilder();
@@ -83,7 +83,10 @@ namespace Host
                 sb.AppendLine("dialog: " + Clean(d.titleLabel.text) + " | " + Clean(d.contextLabel.text));
             sb.AppendLine("open: " + string.Join(", ", shown.Where(g => g.GetComponent<UIPanel>() != null).Select(g => g.name)));
             sb.AppendLine("labels: " + string.Join(" | ", shown.Select(g => g.GetComponent<UILabel>())
-                .Where(l => l != null && l.text.Length > 0).Select(l => l.transform.parent.name + "/" + l.name + "=" + Clean(l.text))));
+                .Where(l => l != null && l.text.Length > 0 && l.GetComponentInParent<UIButton>() == null).Select(l => l.transform.parent.name + "/" + l.name + "=" + Clean(l.text))));
+            sb.AppendLine("sprites: " + string.Join(" | ", shown.Select(g => g.GetComponent<UISprite>())
+                .Where(p => p != null && p.spriteName.Length > 0 && p.GetComponentInParent<UIButton>() == null)
+                .Select(p => p.transform.parent.name + "/" + p.name + "=" + p.spriteName + (p.width != 100 ? " " + p.width : ""))));
             sb.AppendLine("buttons: " + string.Join(" ", Buttons().Select(b => b.name.EndsWith("(Clone)") && Text(b.gameObject).Length > 0 ? "\"" + Text(b.gameObject) + "\"" : b.name)));
             if (InGameManager.Instance != null && StageController._instance != null && InGameManager.Instance.mainCamera.gameObject.activeInHierarchy)
             {

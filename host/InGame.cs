@@ -136,6 +136,8 @@ namespace Host
                 t.stageLabel = Label(t.singleStageInfoGroup, "Stage");
                 t.remainBallLabel = Label(t.singleStageInfoGroup, "RemainBall");
                 t.scoreGage = Sprite(t.singleStageInfoGroup, "ScoreGage");
+                t.scoreGage.spriteName = "gage";
+                t.scoreGage.width = 0;
                 t.scoreGageObjs = Many(3, i =>
                 {
                     GameObject gage = Go("Star" + (i + 1) + "Score", t.singleStageInfoGroup);

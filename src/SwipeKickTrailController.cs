@@ -66,7 +66,7 @@ public class SwipeKickTrailController : MonoBehaviour
 
         kickDirection = swipe.normalized;
         spinPower = Mathf.Clamp(Vector3.Cross(kickDirection, middle).z / 100f, -1.5f, 1.5f);
-        shotPower = Mathf.Clamp(swipe.magnitude / swipeTime / 3000f, 0.2f, 1.2f);
+        shotPower = Mathf.Clamp(swipe.magnitude / swipeTime / 8000f, 0.2f, 1.2f);
         kickToTargetDistance = Vector3.Distance(playerController.playerBall.transform.position, ballEndPosition);
 
         playerController.StartKick();

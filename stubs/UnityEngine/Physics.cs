@@ -11,7 +11,13 @@ namespace UnityEngine
     {
         public Vector3 velocity;
         public Vector3 angularVelocity;
-        public bool isKinematic;
+        bool kinematic;
+        /// <summary>A kinematic body is moved by its transform only: it loses its velocity, as in PhysX.</summary>
+        public bool isKinematic
+        {
+            get => kinematic;
+            set { kinematic = value; if (value) { velocity = Vector3.zero; angularVelocity = Vector3.zero; } }
+        }
         public bool useGravity = true;
         public float mass = 1f;
         public float drag;
