@@ -42,9 +42,9 @@ namespace Host
 
             GameObject bottom = Go("BottomMenu", group);
             foreach (string menu in new[] { "HOME", "STAGE", "MULTI", "SHOP" }) Button(bottom, menu, lobby, "OnClickedMainButton");
-            lobby.multiUnlock = Go("Lock", bottom.transform.Find("MULTI"));
+            lobby.multiUnlock = Go("MultiLock", bottom);
             Label(lobby.multiUnlock, "UnLockStageLabel");
-            lobby.shopUnlock = Go("Lock", bottom.transform.Find("SHOP"));
+            lobby.shopUnlock = Go("ShopLock", bottom);
             Label(lobby.shopUnlock, "UnLockStageLabel");
 
             lobby.mainMenuGroups = new[] { HomeMenu(group, lobby), CareerMenu(group), MultiMenu(group), ShopMenu(group) };

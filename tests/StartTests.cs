@@ -45,8 +45,8 @@ public class StartTests
         Assert.Contains("TopBar/Gold=30,000", screen);
         Assert.Contains("TopBar/Cash=100", screen);
         Assert.Contains("open: Lobby, StageMenu", screen);
-        Assert.Contains("Lock/UnLockStageLabel=Stage 3", screen);
-        Assert.Contains("Lock/UnLockStageLabel=Stage 5", screen);
+        Assert.Contains("MultiLock/UnLockStageLabel=Stage 3", screen);
+        Assert.Contains("ShopLock/UnLockStageLabel=Stage 5", screen);
     }
 
     [Fact]
