@@ -65,6 +65,35 @@ static class Play
         return value;
     }
 
+    /// <summary>Changes the saved player, then starts the app again on that profile.</summary>
+    public static void Profile(Action<UserInfo> change, params string[] settings)
+    {
+        change(Common.mainUserInfo);
+        Common.mainUserInfo.SaveData();
+        Start(true, settings);
+    }
+
+    /// <summary>From the lobby: the stage list, the stage's button, Play, and the tutorial skipped.</summary>
+    public static void PlayStage(int index)
+    {
+        Click("STAGE");
+        UnityEngine.Object.FindObjectsOfType<StageButtonController>().Reverse().ElementAt(index).GetComponent<UIButton>().OnClick();
+        Game.Wait(0.2f);
+        Click("Play");
+        Game.Wait(1f);
+        if (Game.Click("SkipTutorial")) Game.Wait(0.5f);
+    }
+
+    /// <summary>A straight swipe up from the ball that lets go on the point, then the ball's flight until the next ball is ready.</summary>
+    public static void KickAt(Vector3 world, float bend = 0f)
+    {
+        Vector3 s = InGameManager.Instance.mainCamera.WorldToScreenPoint(world);
+        Game.Swipe(new[] { new Vector2(540, 300), new Vector2((540 + s.x) / 2 + bend, (300 + s.y) / 2), new Vector2(s.x, s.y) });
+        Game.Wait(3.5f);
+    }
+
+    public static Vector3 Target(int i) => StageController._instance.targetObjects[i].GetComponent<TargetController>().targetCenter.position;
+
     public static string Screen => Game.Screen();
 
     public static void Click(string name) => Assert.True(Game.Click(name), "no button " + name + " on\n" + Game.Screen());

@@ -1,0 +1,166 @@
+// A career stage in the InGame scene: the kick, the targets, the result and what follows it.
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+
+public class InGameTests
+{
+    static PlayerController Player => InGameManager.Instance.playerController;
+
+    [Fact]
+    public void AWellAimedSwipeScoresAndAWideOneMisses()
+    {
+        Play.Start();
+        Play.PlayStage(0);
+        Play.KickAt(Play.Target(1));
+        Assert.Equal(30, Player.currentScore);
+        Assert.Contains("ScoreGage=gage 1024", Play.Screen);
+        Assert.Contains("Stars/Star=star |", Play.Screen);
+        Assert.Contains("RemainBall=2", Play.Screen);
+        Game.Wait(1f);
+        Play.KickAt(Play.Target(0) + new Vector3(-4f, 0, 0));
+        Assert.Equal(30, Player.currentScore);
+        Assert.Contains("RemainBall=1", Play.Screen);
+    }
+
+    [Fact]
+    public void TheLastBallEndsTheStageAndTheResultIsSaved()
+    {
+        Play.Start();
+        Play.PlayStage(0);
+        for (int i = 0; i < 3; i++)
+        {
+            Play.KickAt(Play.Target(i));
+            Game.Wait(1f);
+        }
+        Assert.Contains("open: WinResult", Play.Screen);
+        Assert.Contains("RewardGroup/RewardCoin=513", Play.Screen);
+        Play.Start(true);
+        Assert.Equal(3, (int)Common.mainUserInfo.stageStars[0]);
+        Assert.Equal(1, (int)Common.mainUserInfo.currentStageIndex);
+        Assert.Contains("TopBar/Gold=30,513", Play.Screen);
+    }
+
+    [Fact]
+    public void NextStageRestartAndExitLeaveTheResult()
+    {
+        Play.Start();
+        Play.PlayStage(0);
+        for (int i = 0; i < 3; i++) Play.KickAt(Play.Target(i));
+        Game.Wait(1f);
+        Play.Click("NextStage");
+        Game.Wait(1f);
+        Assert.Contains("StageInfo/Stage=2", Play.Screen);
+        Play.Click("Pause");
+        Play.Click("PauseRestart");
+        Game.Wait(1f);
+        Assert.Contains("StageInfo/Stage=2", Play.Screen);
+        Assert.Equal(3, Player.remainBall);
+        Play.Click("Pause");
+        Play.Click("PauseExit");
+        Game.Wait(1f);
+        Assert.Contains("scene: MainLobby", Play.Screen);
+    }
+
+    [Fact]
+    public void BackPausesAndResumes()
+    {
+        Play.Start();
+        Play.PlayStage(0);
+        Game.Back();
+        Assert.Contains("PauseMenu", Play.Screen);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.False(Player.kickController.isEnableController);
+        Game.Back();
+        Assert.DoesNotContain("PauseMenu", Play.Screen);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.True(Player.kickController.isEnableController);
+    }
+
+    static void MissEveryBall()
+    {
+        while (Player.remainBall > 0) Play.KickAt(new Vector3(8f, 6f, 20f));
+        Game.Wait(1f);
+        Assert.Contains("open: LoseResult", Play.Screen);
+    }
+
+    [Fact]
+    public void AFailedStageContinuesForDia()
+    {
+        Play.Start();
+        Play.Profile(u => u.cash = 200);
+        Play.PlayStage(0);
+        MissEveryBall();
+        Play.Click("ContinueDia");
+        Play.Click("Confirm");
+        Assert.Equal(50, Common.mainUserInfo.GetUserCash());
+        Assert.Equal(Common.stageContinueAddBall, Player.remainBall);
+        Assert.DoesNotContain("LoseResult", Play.Screen);
+        Assert.True(Player.kickController.isEnableController);
+
+        Play.Start();
+        Play.PlayStage(0);
+        MissEveryBall();
+        Play.Click("ContinueDia");
+        Play.Click("Confirm");
+        Assert.Contains("ChargeShop", Play.Screen);
+        Assert.Equal(0, Player.remainBall);
+    }
+
+    [Fact]
+    public void BonusTargetsGiveTheirBonus()
+    {
+        Play.Start();
+        Play.Profile(u => u.currentStageIndex = 20);
+        int gold = Common.mainUserInfo.GetUserCoin(), cash = Common.mainUserInfo.GetUserCash();
+        foreach (int stage in new[] { 7, 12, 17, 9 })
+        {
+            Play.PlayStage(stage);
+            int balls = Player.remainBall;
+            float time = InGameManager.Instance.timmerController.currentRemainTime;
+            Play.KickAt(Object.FindObjectOfType<GetAddEventTarget>().transform.position);
+            if (stage == 7) Assert.Equal(gold + (int)AddEventValue.Gold, Common.mainUserInfo.GetUserCoin());
+            if (stage == 12) Assert.Equal(cash + (int)AddEventValue.Dia, Common.mainUserInfo.GetUserCash());
+            if (stage == 17) Assert.Equal(balls - 1 + (int)AddEventValue.Ball, Player.remainBall);
+            if (stage == 9) Assert.True(InGameManager.Instance.timmerController.currentRemainTime > time + (int)AddEventValue.Time - 4f);
+            Play.Click("Pause");
+            Play.Click("PauseExit");
+            Game.Wait(1f);
+        }
+    }
+
+    [Fact]
+    public void ATimeLimitStageEndsWhenTimeRunsOut()
+    {
+        Play.Start();
+        Play.Profile(u => u.currentStageIndex = 9);
+        Play.PlayStage(9);
+        Assert.Contains("Timer/RemainTime=00:5", Play.Screen);
+        Game.Wait(61f);
+        Assert.Contains("open: LoseResult", Play.Screen);
+    }
+
+    [Fact]
+    public void ClearingAGroupsLastStageWithEnoughStarsOpensTheNextGroup()
+    {
+        Play.Start();
+        Play.Profile(u =>
+        {
+            u.currentStageIndex = 14;
+            for (int i = 0; i < 14; i++) u.stageStars[i] = 1;
+        });
+        Play.PlayStage(14);
+        Play.KickAt(Play.Target(0));
+        Play.KickAt(Play.Target(2));
+        while (Player.remainBall > 0) Play.KickAt(new Vector3(8f, 6f, 20f));
+        Game.Wait(1f);
+        Assert.Contains("open: WinResult", Play.Screen);
+        Assert.Contains("dialog: ", Play.Screen);
+        Assert.Equal(15, (int)Common.mainUserInfo.currentStageIndex);
+        Play.Click("Confirm");
+        Play.Click("NextStage");
+        Game.Wait(1f);
+        Assert.Contains("StageInfo/Stage=16", Play.Screen);
+    }
+}
