@@ -32,6 +32,7 @@ public class PlayerController : MonoBehaviour
         playerPartsController.AllResetPlayerParts(userInfo.equipItemIndexs);
         playerBall.ChangeBallTexture(userInfo.equipItemIndexs[(int)PlayerPartsType.Ball]);
         KickReadyPlayer();
+        kickController.isEnableController = isMainPlayer;
     }
 
     public void KickReadyPlayer()
