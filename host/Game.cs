@@ -71,7 +71,18 @@ namespace Host
             Wait(0.2f);
         }
 
-        static string Clean(string s) => s.Replace("\n", " / ");
+        /// <summary>A label's text as it reads: line breaks as " / ", NGUI colour codes dropped.</summary>
+        static string Clean(string s) => System.Text.RegularExpressions.Regex.Replace(s, @"\[[0-9A-Fa-f]{6}([0-9A-Fa-f]{2})?\]|\[-\]", "").Replace("\n", " / ");
+
+        /// <summary>A button: its name (not a copy's), the texts on it, and the marks shown on it (bare objects).</summary>
+        static string Describe(UIButton button)
+        {
+            string[] texts = button.GetComponentsInChildren<UILabel>().Select(l => Clean(l.text)).Where(t => t.Length > 0).ToArray();
+            string[] marks = button.GetComponentsInChildren<Transform>().Where(t => t != button.transform && t.GetComponents<Component>().Length == 1).Select(t => t.name).ToArray();
+            return (button.name.EndsWith("(Clone)") && texts.Length > 0 ? "" : button.name)
+                + (texts.Length > 0 && texts[0] != button.name ? "\"" + string.Join("/", texts) + "\"" : "")
+                + (marks.Length > 0 ? "[" + string.Join(",", marks) + "]" : "");
+        }
 
         /// <summary>What the screen shows: dialogs, open panels, labels, sprites (name, and width when not 100), buttons, and in a match the targets.</summary>
         public static string Screen()
@@ -87,7 +98,7 @@ namespace Host
             sb.AppendLine("sprites: " + string.Join(" | ", shown.Select(g => g.GetComponent<UISprite>())
                 .Where(p => p != null && p.spriteName.Length > 0 && p.GetComponentInParent<UIButton>() == null)
                 .Select(p => p.transform.parent.name + "/" + p.name + "=" + p.spriteName + (p.width != 100 ? " " + p.width : ""))));
-            sb.AppendLine("buttons: " + string.Join(" ", Buttons().Select(b => b.name.EndsWith("(Clone)") && Text(b.gameObject).Length > 0 ? "\"" + Text(b.gameObject) + "\"" : b.name)));
+            sb.AppendLine("buttons: " + string.Join(" ", Buttons().Select(Describe)));
             if (InGameManager.Instance != null && StageController._instance != null && InGameManager.Instance.mainCamera.gameObject.activeInHierarchy)
             {
                 Camera cam = InGameManager.Instance.mainCamera;
