@@ -112,7 +112,7 @@ public class ChageDiaCoinController : MonoBehaviour
                     {
                         InGameManager.Instance.loadingUI.SetActive(true);
                     }
-                    GameCloudSaveManager.Instance.SaveToCloud(gameObject, "EndCloudSave");
+                    GameCloudSaveManager.Instance.SaveToCloud(gameObject, "EndCloudSave", true);
                 }
                 else
                 {
@@ -157,7 +157,7 @@ public class ChageDiaCoinController : MonoBehaviour
         if (Singleton<UM_GameServiceManager>.Instance.ConnectionSate == UM_ConnectionState.CONNECTED)
         {
             Common.mainUserInfo.SetUserCash((int)purchaseShopData[selectedIndex].totalValue, "ChargeShopCash");
-            GameCloudSaveManager.Instance.SaveToCloud(gameObject, "EndCloudSave");
+            GameCloudSaveManager.Instance.SaveToCloud(gameObject, "EndCloudSave", true);
         }
         else
         {

@@ -197,7 +197,13 @@ namespace UnityEngine
         {
             MethodInfo m = FindMethod(mb.GetType(), name);
             if (m == null) return null;
-            object[] args = m.GetParameters().Length == 0 ? null : new[] { arg };
+            ParameterInfo[] parameters = m.GetParameters();
+            if (parameters.Length == 1 && arg != null && !parameters[0].ParameterType.IsInstanceOfType(arg))
+            {
+                Debug.LogError("Failed to call function " + name + " of class " + mb.GetType().Name + " with a " + arg.GetType().Name);
+                return null;
+            }
+            object[] args = parameters.Length == 0 ? null : new[] { arg };
             try
             {
                 object result = m.Invoke(mb, args);
