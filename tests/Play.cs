@@ -96,6 +96,9 @@ static class Play
 
     public static string Screen => Game.Screen();
 
+    /// <summary>Whether a panel of that name is open on the screen.</summary>
+    public static bool Opened(string panel) => Screen.Split('\n').First(l => l.StartsWith("open:")).Substring(5).Split(',').Any(p => p.Trim() == panel);
+
     public static void Click(string name) => Assert.True(Game.Click(name), "no button " + name + " on\n" + Game.Screen());
 
     /// <summary>The host program, fed the commands; its whole output once it ends.</summary>
