@@ -96,6 +96,17 @@ static class Play
 
     public static string Screen => Game.Screen();
 
+    /// <summary>What the stand-ins print to standard output while the action runs.</summary>
+    public static string Printed(Action action)
+    {
+        TextWriter console = Console.Out;
+        StringWriter printed = new StringWriter();
+        Console.SetOut(printed);
+        try { action(); }
+        finally { Console.SetOut(console); }
+        return printed.ToString();
+    }
+
     /// <summary>Whether a panel of that name is open on the screen.</summary>
     public static bool Opened(string panel) => Screen.Split('\n').First(l => l.StartsWith("open:")).Substring(5).Split(',').Any(p => p.Trim() == panel);
 
