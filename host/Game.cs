@@ -40,12 +40,16 @@ namespace Host
             .Where(b => b != null && b.enabled)
             .ToList();
 
-        /// <summary>Taps the active button of that name, path, or text; false when there is none.</summary>
+        static string[] Images(UIButton button) => button.GetComponentsInChildren<UITexture>()
+            .Where(t => t.mainTexture != null && t.mainTexture.name.Length > 0).Select(t => t.mainTexture.name).ToArray();
+
+        /// <summary>Taps the active button of that name, path, text, or picture; false when there is none.</summary>
         public static bool Click(string name)
         {
             List<UIButton> buttons = Buttons();
             UIButton button = buttons.LastOrDefault(b => b.name == name || Path(b.transform).EndsWith("/" + name))
-                ?? buttons.LastOrDefault(b => Text(b.gameObject) == name);
+                ?? buttons.LastOrDefault(b => Text(b.gameObject) == name)
+                ?? buttons.LastOrDefault(b => Images(b).Contains(name));
             if (button == null) return false;
             button.OnClick();
             Wait(0.2f);
@@ -74,13 +78,15 @@ namespace Host
         /// <summary>A label's text as it reads: line breaks as " / ", NGUI colour codes dropped.</summary>
         static string Clean(string s) => System.Text.RegularExpressions.Regex.Replace(s, @"\[[0-9A-Fa-f]{6}([0-9A-Fa-f]{2})?\]|\[-\]", "").Replace("\n", " / ");
 
-        /// <summary>A button: its name (not a copy's), the texts on it, and the marks shown on it (bare objects).</summary>
+        /// <summary>A button: its name (not a copy's), the texts on it, its pictures, and the marks shown on it (bare objects).</summary>
         static string Describe(UIButton button)
         {
             string[] texts = button.GetComponentsInChildren<UILabel>().Select(l => Clean(l.text)).Where(t => t.Length > 0).ToArray();
+            string[] images = Images(button);
             string[] marks = button.GetComponentsInChildren<Transform>().Where(t => t != button.transform && t.GetComponents<Component>().Length == 1).Select(t => t.name).ToArray();
-            return (button.name.EndsWith("(Clone)") && texts.Length > 0 ? "" : button.name)
+            return (button.name.EndsWith("(Clone)") && texts.Length + images.Length > 0 ? "" : button.name)
                 + (texts.Length > 0 && texts[0] != button.name ? "\"" + string.Join("/", texts) + "\"" : "")
+                + (images.Length > 0 ? "<" + string.Join(",", images) + ">" : "")
                 + (marks.Length > 0 ? "[" + string.Join(",", marks) + "]" : "");
         }
 

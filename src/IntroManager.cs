@@ -1,7 +1,7 @@
 /*
  * Runs the Intro scene, where the game starts and restarts: it loads the data and the player, sets
- * up the platform managers, finds the country, asks the GDPR consent where it applies, and then
- * goes on to the lobby.
+ * up the platform managers, fetches the more-games list, finds the country, asks the GDPR consent
+ * where it applies, and then goes on to the lobby.
  */
 using UnityEngine;
 
@@ -24,6 +24,7 @@ public class IntroManager : MonoBehaviour
         BillingManager.Instance.Initialize();
         VelrovoIABManager.Instance.Initialize();
         GameCloudSaveManager.Instance.Initialize();
+        MoreGameManager.Instance.StartCoroutine(MoreGameManager.Instance.Initialize());
 
         Common.GetGDPRCountryCode();
         Common.GetCountryCode();

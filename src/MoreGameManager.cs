@@ -69,7 +69,7 @@ public class MoreGameManager : MonoBehaviour
                 {
                     downloadWWW.Dispose ();
                     downloadWWW = null;
-                    break;
+                    yield break;
                 }
             }
 

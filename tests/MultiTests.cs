@@ -63,6 +63,8 @@ public class MultiTests
         Assert.Equal(won ? 1 : 0, (int)Common.mainUserInfo.winCount);
         Assert.Equal(won ? 0 : 1, (int)Common.mainUserInfo.loseCount);
         Assert.Equal(30000 - 5000 + (won ? 10000 - 200 : 0), Common.mainUserInfo.GetUserCoin());
+        string achievements = Play.Printed(() => UM_GameServiceManager.Instance.ShowAchievementsUI());
+        Assert.Equal(won, achievements.Contains("achievement_normal_multi_win"));
         Play.Click("GoToLobbyButton");
         Game.Wait(2f);
         Assert.Contains("open: Lobby, MultiMenu", Play.Screen);
