@@ -108,14 +108,13 @@ namespace Host
             if (InGameManager.Instance != null && StageController._instance != null && InGameManager.Instance.mainCamera.gameObject.activeInHierarchy)
             {
                 Camera cam = InGameManager.Instance.mainCamera;
+                Func<GameObject, Vector3, string> at = (g, p) => { Vector3 sp = cam.WorldToScreenPoint(p); return g.name + "@" + (int)sp.x + "," + (int)sp.y; };
                 sb.AppendLine("targets: " + string.Join(" ", StageController._instance.targetObjects
-                    .Where(t => t.GetComponent<TargetController>().IsEnableTarget())
-                    .Select(t =>
-                    {
-                        TargetController target = t.GetComponent<TargetController>();
-                        Vector3 s = cam.WorldToScreenPoint(target.targetCenter != null ? target.targetCenter.position : t.transform.position);
-                        return t.name + "@" + (int)s.x + "," + (int)s.y;
-                    })));
+                    .Select(t => t.GetComponent<TargetController>())
+                    .Where(t => t.IsEnableTarget())
+                    .Select(t => at(t.gameObject, t.targetCenter.position))
+                    .Concat(shown.Select(g => g.GetComponent<GetAddEventTarget>()).Where(b => b != null && b.isTriggerEnable)
+                        .Select(b => at(b.gameObject, b.transform.position)))));
             }
             return sb.ToString();
         }

@@ -71,6 +71,22 @@ public class MultiTests
     }
 
     [Fact]
+    public void ADrawGivesTheEntryFeeBack()
+    {
+        Play.Start();
+        Play.Profile(u => u.currentStageIndex = 20);
+        StartMatch("1");
+        Play.KickAt(Play.Target(1));
+        InGameManager game = InGameManager.Instance;
+        game.playerController.currentScore = game.rivalPlayerController.currentScore;
+        game.timmerController.currentRemainTime = -1f;
+        Game.Wait(4f);
+        Assert.Contains("MultiResult/TitleLabel=DRAW", Play.Screen);
+        Assert.Contains("MultiResult/Prize=5,000", Play.Screen);
+        Assert.Equal(30000, Common.mainUserInfo.GetUserCoin());
+    }
+
+    [Fact]
     public void TooLittleGoldForATierLeadsToTheChargePopup()
     {
         Play.Start();
