@@ -56,20 +56,19 @@ namespace Host
             gdpr.loadingUI = loading;
             gdpr.debugLabel = Label(go, "DebugLabel");
 
-            gdpr.introGDPRCheckObject = Panel("GDPRConsent", go);
-            Label(gdpr.introGDPRCheckObject, "Title", "Your privacy");
-            Label(gdpr.introGDPRCheckObject, "Desc", "This game and its ad partners use data about your device to show ads. Do you agree?");
-            Button(gdpr.introGDPRCheckObject, "Agree", gdpr, "OnAgrre", "Agree");
-            Button(gdpr.introGDPRCheckObject, "Disagree", gdpr, "OnDisagree", "Disagree");
-            Button(gdpr.introGDPRCheckObject, "LearnMore", gdpr, "OnClickLearnMoreButton", "Learn more");
+            System.Func<string, GameObject> consent = name =>
+            {
+                GameObject panel = Panel(name, go);
+                Label(panel, "Title", "Your privacy");
+                Label(panel, "Desc", "This game and its ad partners use data about your device to show ads. Do you agree?");
+                Button(panel, "Agree", gdpr, "OnAgrre", "Agree");
+                Button(panel, "Disagree", gdpr, "OnDisagree", "Disagree");
+                Button(panel, "LearnMore", gdpr, "OnClickLearnMoreButton", "Learn more");
+                return panel;
+            };
+            gdpr.introGDPRCheckObject = consent("GDPRConsent");
             gdpr.introCloseButton = Button(gdpr.introGDPRCheckObject, "CloseConsent", gdpr, "OnDisagree", "X");
-
-            gdpr.settingGDPRCheckObject = Panel("GDPRSetting", go);
-            Label(gdpr.settingGDPRCheckObject, "Title", "Your privacy");
-            Label(gdpr.settingGDPRCheckObject, "Desc", "This game and its ad partners use data about your device to show ads. Do you agree?");
-            Button(gdpr.settingGDPRCheckObject, "Agree", gdpr, "OnAgrre", "Agree");
-            Button(gdpr.settingGDPRCheckObject, "Disagree", gdpr, "OnDisagree", "Disagree");
-            Button(gdpr.settingGDPRCheckObject, "LearnMore", gdpr, "OnClickLearnMoreButton", "Learn more");
+            gdpr.settingGDPRCheckObject = consent("GDPRSetting");
             gdpr.settingCloseButton = Button(gdpr.settingGDPRCheckObject, "CloseGDPR", gdpr, "OnCloseSettingGDPRCheckObject", "X");
 
             gdpr.settingGDPRAppCloseObject = Panel("GDPRAppClose", go);
