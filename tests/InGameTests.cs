@@ -76,6 +76,8 @@ public class InGameTests
         Assert.DoesNotContain("PauseMenu", Play.Screen);
         Assert.Equal(1f, Time.timeScale);
         Assert.True(Player.kickController.isEnableController);
+        Engine.ApplicationPause(true);
+        Assert.Contains("PauseMenu", Play.Screen);
     }
 
     static void MissEveryBall()

@@ -494,6 +494,15 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The app goes to the background (true) or comes back (false).</summary>
+        public static void ApplicationPause(bool paused)
+        {
+            foreach (GameObject go in objects.ToArray())
+                if (!go.destroyed && go.activeInHierarchy)
+                    foreach (Component c in go.components.ToArray())
+                        if (c is MonoBehaviour mb && mb.onEnableCalled) Call(mb, "OnApplicationPause", paused);
+        }
+
         // ---------- the frame ----------
 
         public static void Step(float dt)
