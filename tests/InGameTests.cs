@@ -165,4 +165,35 @@ public class InGameTests
         Game.Wait(1f);
         Assert.Contains("StageInfo/Stage=16", Play.Screen);
     }
+
+    [Fact]
+    public void ThePlayerWalksOnUntilTheMoveLimitTakesTheBall()
+    {
+        Play.Start();
+        Play.Profile(u => u.currentStageIndex = 11);
+        Play.PlayStage(11);
+        int balls = Player.remainBall;
+        Assert.Contains("MoveLimit/RemainDistance=", Play.Screen);
+        Game.Wait(9f);
+        Assert.Contains("MoveLimitTimeOut=TIME OVER", Play.Screen);
+        Assert.Equal(balls - 1, Player.remainBall);
+        Game.Wait(3.5f);
+        Assert.True(Player.kickController.isEnableController);
+        Assert.DoesNotContain("MoveLimitTimeOut", Play.Screen);
+        Assert.True(Player.transform.position.z < 0f);
+    }
+
+    [Fact]
+    public void ATargetBehindARingScoresOnlyThroughTheRing()
+    {
+        Play.Start();
+        Play.Profile(u => u.currentStageIndex = 22);
+        Play.PlayStage(22);
+        TunnelController ring = Object.FindObjectOfType<TunnelController>();
+        Play.KickAt(Play.Target(2) + new Vector3(1.1f, 1.1f, 0));
+        Assert.Equal(0, Player.currentScore);
+        Assert.False(ring.isThrowTunnel);
+        Play.KickAt(Play.Target(2));
+        Assert.Equal(30, Player.currentScore);
+    }
 }
