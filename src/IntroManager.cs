@@ -11,6 +11,8 @@ public class IntroManager : MonoBehaviour
 
     void Start()
     {
+        bool isFirstStart = Common.mainUserInfo == null;
+
         Prefs.Initialize();
         GameDataBase.GetInstance().Initialize();
         GameDataBase.GetInstance().LoadData();
@@ -18,13 +20,17 @@ public class IntroManager : MonoBehaviour
         Common.mainUserInfo.LoadData();
         LocalStringDatabase.Initialize(Common.GetSystemLanguage());
 
-        PlatformToolsManager.Instance.Initialize();
-        FacebookManager.Instance.Initialize();
-        AdMobMediationManager.Instance.Initialize();
-        BillingManager.Instance.Initialize();
-        VelrovoIABManager.Instance.Initialize();
-        GameCloudSaveManager.Instance.Initialize();
-        MoreGameManager.Instance.StartCoroutine(MoreGameManager.Instance.Initialize());
+        // The managers live on across a restart (GameManager.GameRestart), so they are set up once.
+        if (isFirstStart)
+        {
+            PlatformToolsManager.Instance.Initialize();
+            FacebookManager.Instance.Initialize();
+            AdMobMediationManager.Instance.Initialize();
+            BillingManager.Instance.Initialize();
+            VelrovoIABManager.Instance.Initialize();
+            GameCloudSaveManager.Instance.Initialize();
+            MoreGameManager.Instance.StartCoroutine(MoreGameManager.Instance.Initialize());
+        }
 
         Common.GetGDPRCountryCode();
         Common.GetCountryCode();
