@@ -4,7 +4,7 @@ using Host;
 using UnityEngine;
 using Xunit;
 
-public class AdsTests
+public class AdsTests : GameTest
 {
     [Fact]
     public void ARewardedVideoGivesDiaAndStartsTheCooldown()

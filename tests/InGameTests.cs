@@ -4,7 +4,7 @@ using Host;
 using UnityEngine;
 using Xunit;
 
-public class InGameTests
+public class InGameTests : GameTest
 {
     static PlayerController Player => InGameManager.Instance.playerController;
 

@@ -4,7 +4,7 @@ using Host;
 using UnityEngine;
 using Xunit;
 
-public class MultiTests
+public class MultiTests : GameTest
 {
     [Fact]
     public void TheMiniGamePaysItsScoreInGold()

@@ -12,6 +12,12 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
+/// <summary>A test of the game: it fails too when a script threw, which the engine only logs.</summary>
+public abstract class GameTest : IDisposable
+{
+    public void Dispose() => Assert.Empty(Engine.Exceptions);
+}
+
 static class Play
 {
     static string profile;

@@ -4,7 +4,7 @@ using Host;
 using UnityEngine;
 using Xunit;
 
-public class PurchaseTests
+public class PurchaseTests : GameTest
 {
     static void Paid() => VelrovoGoogleIAB.Store = sku => new VelrovoGoogleIAB.StoreAnswer(true, 0.99f, "USD");
 
@@ -107,5 +107,18 @@ public class PurchaseTests
         Play.Start(true);
         Play.Click("SHOP");
         Assert.DoesNotContain("PackageShop", Play.Screen);
+    }
+
+    [Fact]
+    public void RestoringWithNothingPaidRestoresNothing()
+    {
+        Play.Start();
+        Play.Click("Setting");
+        Object.FindObjectOfType<SettingContainer>().OnNoAdRestoreButton();
+        Game.Wait(1f);
+        Assert.Equal(100, Common.mainUserInfo.GetUserCash());
+        Assert.False(Common.mainUserInfo.isNoAdPurchased);
+        Assert.DoesNotContain("dialog:", Play.Screen);
+        Assert.False(Play.Opened("Loading"));
     }
 }

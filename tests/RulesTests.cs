@@ -4,7 +4,7 @@ using Host;
 using UnityEngine;
 using Xunit;
 
-public class RulesTests
+public class RulesTests : GameTest
 {
     [Fact]
     public void TheDeviceLocaleChoosesTheLanguage()

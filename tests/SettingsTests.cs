@@ -5,7 +5,7 @@ using Host;
 using UnityEngine;
 using Xunit;
 
-public class SettingsTests
+public class SettingsTests : GameTest
 {
     [Fact]
     public void SettingsShowTheVersionLanguageUserIdAndLastSave()

@@ -3,7 +3,7 @@ using Host;
 using UnityEngine;
 using Xunit;
 
-public class ShopTests
+public class ShopTests : GameTest
 {
     static PlayerPartsController Model => Object.FindObjectOfType<ShopMenuController>().playerPartController;
     static string Worn(PlayerPartsType part) => Model.partsRenderers[(int)part].material.mainTexture.name;

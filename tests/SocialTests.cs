@@ -4,7 +4,7 @@ using Host;
 using UnityEngine;
 using Xunit;
 
-public class SocialTests
+public class SocialTests : GameTest
 {
     static string Shown(string button) => Play.Printed(() => { Play.Click(button); Game.Wait(0.5f); });
 

@@ -2,7 +2,7 @@
 using Host;
 using Xunit;
 
-public class StartTests
+public class StartTests : GameTest
 {
     [Fact]
     public void EuNetworkCountryAsksConsentAndAgreeGoesToTheLobby()
