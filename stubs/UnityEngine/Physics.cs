@@ -24,7 +24,6 @@ namespace UnityEngine
         public float angularDrag = 0.05f;
         public float maxAngularVelocity = 7f;
 
-        public Vector3 position { get => transform.position; set => transform.position = value; }
 
         static Vector3 Change(Vector3 f, ForceMode mode, float mass)
         {
@@ -37,8 +36,6 @@ namespace UnityEngine
             }
         }
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { if (!isKinematic) velocity += Change(force, mode, mass); }
-        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddForce(new Vector3(x, y, z), mode);
-        public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) => AddForce(transform.rotation * force, mode);
         public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
         {
             if (isKinematic) return;
@@ -52,8 +49,6 @@ namespace UnityEngine
             AddForce(force, mode);
             AddTorque(Vector3.Cross(pos - transform.position, force), mode);
         }
-        public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; }
-        public void WakeUp() { }
     }
 
     public class Collider : Component
@@ -96,7 +91,6 @@ namespace UnityEngine
         public Collider collider { get; internal set; }
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
-        public Rigidbody rigidbody => collider.attachedRigidbody;
         public Vector3 relativeVelocity { get; internal set; }
     }
 
@@ -117,8 +111,6 @@ namespace UnityEngine
             names[10] = "OutBallCollider"; names[11] = "BallEndPosition"; names[12] = "Target"; names[19] = "Ball";
         }
         public static int NameToLayer(string name) => System.Array.IndexOf(names, name);
-        public static string LayerToName(int layer) => names[layer] ?? string.Empty;
-        public static int GetMask(params string[] layers) { int m = 0; foreach (string l in layers) { int i = NameToLayer(l); if (i >= 0) m |= 1 << i; } return m; }
     }
 
     public static class Physics

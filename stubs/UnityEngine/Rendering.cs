@@ -14,7 +14,6 @@ namespace UnityEngine
         public float nearClipPlane = 0.3f;
         public int cullingMask = -1;
 
-        public static Camera main { get { foreach (Object c in FindObjectsOfType(typeof(Camera))) if (((Camera)c).tag == "MainCamera") return (Camera)c; return null; } }
 
         float Focal => Screen.height * 0.5f / Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 
@@ -59,7 +58,6 @@ namespace UnityEngine
         public byte[] EncodeToPNG() => data ?? new byte[0];
     }
 
-    public class Shader : Object { }
 
     public class Material : Object
     {
@@ -144,7 +142,6 @@ namespace UnityEngine
         public float length = 1f;
         public string next;
         public readonly List<(float time, string function, string parameter)> events = new List<(float, string, string)>();
-        public bool IsName(string n) => n == name;
     }
 
     public class Animator : Behaviour
@@ -157,7 +154,6 @@ namespace UnityEngine
         float stateTime;
         bool entered;
 
-        public string CurrentState => current;
 
         /// <summary>host/: adds a state; events are (time, function, parameter).</summary>
         public AnimatorStateInfo AddState(string name, float length, string next = null, params (float, string, string)[] events)
@@ -176,12 +172,7 @@ namespace UnityEngine
             stateTime = states.TryGetValue(stateName, out AnimatorStateInfo s) && normalizedTime > 0 ? normalizedTime * s.length : 0f;
         }
         public void SetTrigger(string name) { if (triggers.TryGetValue(name, out string state)) Play(state); }
-        public void ResetTrigger(string name) { }
-        public void SetBool(string name, bool value) { if (value && triggers.TryGetValue(name, out string state)) Play(state); }
-        public void SetFloat(string name, float value) { }
-        public void SetInteger(string name, int value) { }
         public void Rebind() { current = defaultState; stateTime = 0; entered = false; speed = 1f; }
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => current != null && states.TryGetValue(current, out AnimatorStateInfo s) ? s : new AnimatorStateInfo();
 
         internal void Advance(float dt)
         {
@@ -201,6 +192,4 @@ namespace UnityEngine
         }
     }
 
-    public class AudioClip : Object { }
-    public class Light : Behaviour { }
 }

@@ -33,7 +33,6 @@ namespace UnityEngine
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
-        public static float timeSinceLevelLoad => time;
         internal static bool inFixedStep;
         static float frameDelta;
 
@@ -49,20 +48,11 @@ namespace UnityEngine
     }
 
     public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Menu = 319, Mouse0 = 323 }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-    public struct Touch
-    {
-        public int fingerId;
-        public Vector2 position;
-        public Vector2 deltaPosition;
-        public TouchPhase phase;
-    }
-
     public static class Input
     {
         static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>(), pressQueue = new HashSet<KeyCode>();
         static bool mouse, mouseWas, pendingMouse;
-        static Vector3 pendingPosition, previousPosition;
+        static Vector3 pendingPosition;
         public static Vector3 mousePosition { get; private set; }
 
         /// <summary>host/: the key goes down this frame and up the next.</summary>
@@ -78,7 +68,6 @@ namespace UnityEngine
             pressQueue.Clear();
             mouseWas = mouse;
             mouse = pendingMouse;
-            previousPosition = mousePosition;
             mousePosition = pendingPosition;
         }
         internal static void EndFrame() { down.Clear(); up.Clear(); }
@@ -86,17 +75,9 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode k) => down.Contains(k);
         public static bool GetKey(KeyCode k) => keys.Contains(k);
-        public static bool GetKeyUp(KeyCode k) => up.Contains(k);
         public static bool GetMouseButtonDown(int b) => b == 0 && mouse && !mouseWas;
         public static bool GetMouseButton(int b) => b == 0 && mouse;
         public static bool GetMouseButtonUp(int b) => b == 0 && !mouse && mouseWas;
-        public static int touchCount => mouse || mouseWas ? 1 : 0;
-        public static Touch GetTouch(int index) => new Touch
-        {
-            position = mousePosition,
-            deltaPosition = mousePosition - previousPosition,
-            phase = mouse && !mouseWas ? TouchPhase.Began : (!mouse ? TouchPhase.Ended : TouchPhase.Moved)
-        };
     }
 
     public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
@@ -106,11 +87,9 @@ namespace UnityEngine
         public static int width => StubSettings.Int("STUB_SCREEN_WIDTH", 1080);
         public static int height => StubSettings.Int("STUB_SCREEN_HEIGHT", 1920);
         public static int sleepTimeout { get; set; }
-        public static float dpi => 420f;
     }
 
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum RuntimePlatform { Android = 11, IPhonePlayer = 8 }
 
     public static class Application
     {
@@ -129,8 +108,6 @@ namespace UnityEngine
         }
         public static string dataPath => AppContext.BaseDirectory.TrimEnd('/');
         public static int targetFrameRate { get; set; } = 30;
-        public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static bool isEditor => false;
         public static event Action<string> URLOpened;
 
         public static void OpenURL(string url)
@@ -181,22 +158,16 @@ namespace UnityEngine
         }
         static void Set(string key, string value) { Values[key] = value; Save(); }
 
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out string v) ? v : defaultValue;
         public static void SetString(string key, string value) => Set(key, value ?? string.Empty);
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : defaultValue;
         public static void SetInt(string key, int value) => Set(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture));
-        public static float GetFloat(string key, float defaultValue = 0f) => Values.TryGetValue(key, out string v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : defaultValue;
-        public static void SetFloat(string key, float value) => Set(key, value.ToString("R", System.Globalization.CultureInfo.InvariantCulture));
     }
 
     public class TextAsset : Object
     {
         public TextAsset(string text) { this.text = text; }
         public string text { get; }
-        public byte[] bytes => Encoding.UTF8.GetBytes(text);
     }
 
     public static class Resources
@@ -204,7 +175,6 @@ namespace UnityEngine
         static readonly string root = Path.Combine(AppContext.BaseDirectory, "Resources");
         static readonly Dictionary<string, Object> art = new Dictionary<string, Object>();
 
-        public static T Load<T>(string path) where T : Object => Load(path) as T;
         public static Object Load(string path)
         {
             foreach (string ext in new[] { ".json", ".txt", ".bytes" })
@@ -221,7 +191,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static void UnloadUnusedAssets() { }
     }
 
     public enum LogType { Error, Assert, Warning, Log, Exception }
@@ -230,11 +199,8 @@ namespace UnityEngine
     {
         static bool verbose => StubSettings.On("STUB_LOG", false);
         public static void Log(object message) { if (verbose) Console.Error.WriteLine(message); }
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Log(message);
         public static void LogError(object message) => Log("Error: " + message);
-        public static void LogException(Exception e) => Engine.Report(e);
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
 }

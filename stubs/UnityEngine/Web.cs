@@ -16,7 +16,6 @@ namespace UnityEngine
     {
         internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
         public void AddField(string fieldName, string value) => fields.Add(new KeyValuePair<string, string>(fieldName, value));
-        public void AddField(string fieldName, int value) => AddField(fieldName, value.ToString());
     }
 
     public class WWW : CustomYieldInstruction, IDisposable
