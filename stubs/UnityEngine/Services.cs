@@ -50,7 +50,7 @@ namespace UnityEngine
     public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Menu = 319, Mouse0 = 323 }
     public static class Input
     {
-        static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>(), pressQueue = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), pressQueue = new HashSet<KeyCode>();
         static bool mouse, mouseWas, pendingMouse;
         static Vector3 pendingPosition;
         public static Vector3 mousePosition { get; private set; }
@@ -62,16 +62,15 @@ namespace UnityEngine
 
         internal static void BeginFrame()
         {
-            foreach (KeyCode k in keys) up.Add(k);
             keys.Clear();
-            foreach (KeyCode k in pressQueue) { keys.Add(k); down.Add(k); up.Remove(k); }
+            foreach (KeyCode k in pressQueue) { keys.Add(k); down.Add(k); }
             pressQueue.Clear();
             mouseWas = mouse;
             mouse = pendingMouse;
             mousePosition = pendingPosition;
         }
-        internal static void EndFrame() { down.Clear(); up.Clear(); }
-        internal static void Reset() { keys.Clear(); down.Clear(); up.Clear(); pressQueue.Clear(); mouse = mouseWas = pendingMouse = false; }
+        internal static void EndFrame() { down.Clear(); }
+        internal static void Reset() { keys.Clear(); down.Clear(); pressQueue.Clear(); mouse = mouseWas = pendingMouse = false; }
 
         public static bool GetKeyDown(KeyCode k) => down.Contains(k);
         public static bool GetKey(KeyCode k) => keys.Contains(k);
