@@ -40,18 +40,6 @@ public static class LocalWebServer
         }
     }
 
-    /// <summary>Stops listening and forgets the rewards paid out.</summary>
-    public static void Stop()
-    {
-        lock (gate)
-        {
-            if (listener == null) return;
-            listener.Close();
-            listener = null;
-            paidOut.Clear();
-        }
-    }
-
     static void Serve(HttpListener l)
     {
         while (true)
