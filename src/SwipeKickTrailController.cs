@@ -51,7 +51,7 @@ public class SwipeKickTrailController : MonoBehaviour
         Vector3 start = swipePoints[0];
         Vector3 end = swipePoints[swipePoints.Count - 1];
         Vector3 swipe = end - start;
-        Vector3 middle = swipePoints[swipePoints.Count / 2] - start;
+        Vector3 middle = swipePoints[(swipePoints.Count - 1) / 2] - start;
         float swipeTime = Mathf.Max(Time.time - swipeStartTime, 0.05f);
         swipePoints.Clear();
 

@@ -196,4 +196,16 @@ public class InGameTests : GameTest
         Play.KickAt(Play.Target(2));
         Assert.Equal(30, Player.currentScore);
     }
+
+    [Fact]
+    public void ASwipeBowingToOneSideCurvesTheBallThatWay()
+    {
+        Play.Start();
+        Play.PlayStage(0);
+        Play.KickAt(Play.Target(1), -300f);
+        Assert.True(Player.kickController.spinPower > 0f);
+        Play.KickAt(Play.Target(1), 300f);
+        Assert.True(Player.kickController.spinPower < 0f);
+        Assert.Equal(Play.Target(1).x, Player.kickController.ballEndPosition.x, 1);
+    }
 }
