@@ -24,16 +24,7 @@ public class Serializer
 
     public static T Deserialize<T>(string data) where T : new()
     {
-        T obj = new T();
-        JsonData json = JsonMapper.ToObject(data);
-        foreach (FieldInfo field in Fields(typeof(T)))
-        {
-            if (((IDictionary)json).Contains(field.Name))
-            {
-                field.SetValue(obj, FromJson(json[field.Name], field.FieldType, field.GetValue(obj)));
-            }
-        }
-        return obj;
+        return (T)FromJson(JsonMapper.ToObject(data), typeof(T), new T());
     }
 
     public static T Deserialize<T>(byte[] data) where T : new()
