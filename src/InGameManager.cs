@@ -629,7 +629,6 @@ public class InGameManager : MonoBehaviour
         if (Common.gamePlayMode >= GamePlayMode.Multi_0 && Common.gamePlayMode <= GamePlayMode.Multi_4)
         {
             NetworkManager.Instance.ResetBattleInfo();
-            GameManager.Instance.jumpSelectedLobbyMenuType = MainMenu.MULTI;
         }
 
         Time.timeScale = 1f;

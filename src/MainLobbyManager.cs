@@ -154,11 +154,11 @@ public class MainLobbyManager : MonoBehaviour
     void Start()
     {
         // A null stage means no game has been played this session. Unity runs OnEnable, and so
-        // EnterLobby, before Start; home is only the fallback when EnterLobby picked no menu.
+        // EnterLobby, before Start; if EnterLobby already picked the same menu, this call returns
+        // early.
         if (Common.currentStageData == null)
         {
-            if (selectedMainMenu == MainMenu.SIZE)
-                OnClickedMainButton(new GameObject("HOME"));
+            OnClickedMainButton(new GameObject("HOME"));
 
             Common.gamePlayMode = GamePlayMode.Size;
         }

@@ -67,7 +67,7 @@ public class MultiTests : GameTest
         Assert.Equal(won, achievements.Contains("achievement_normal_multi_win"));
         Play.Click("GoToLobbyButton");
         Game.Wait(2f);
-        Assert.Contains("open: Lobby, MultiMenu", Play.Screen);
+        Assert.Contains("open: Lobby, HomeMenu", Play.Screen);
     }
 
     [Fact]

@@ -44,7 +44,7 @@ public class StartTests : GameTest
         Assert.DoesNotContain("GDPRConsent", screen);
         Assert.Contains("TopBar/Gold=30,000", screen);
         Assert.Contains("TopBar/Cash=100", screen);
-        Assert.Contains("open: Lobby, StageMenu", screen);
+        Assert.Contains("open: Lobby, HomeMenu", screen);
         Assert.Contains("MultiLock/UnLockStageLabel=Stage 3", screen);
         Assert.Contains("ShopLock/UnLockStageLabel=Stage 5", screen);
     }
