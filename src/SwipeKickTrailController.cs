@@ -1,7 +1,8 @@
 /*
  * Reads the main player's swipe while isEnableController: where the finger lets go, seen from the
- * camera on the goal's plane, is where the ball goes; how fast the finger moves is the shot power;
- * how far the swipe bows to one side is the spin that curves the ball.
+ * camera on the goal's plane, is where the ball goes; the faster the finger moves, the smaller the
+ * shot power, which the ball reads as a flatter, faster shot; how far the swipe bows to one side is
+ * the spin that curves the ball.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -66,7 +67,7 @@ public class SwipeKickTrailController : MonoBehaviour
 
         kickDirection = swipe.normalized;
         spinPower = Mathf.Clamp(Vector3.Cross(kickDirection, middle).z / 100f, -1.5f, 1.5f);
-        shotPower = Mathf.Clamp(swipe.magnitude / swipeTime / 8000f, 0.2f, 1.2f);
+        shotPower = 1.4f - Mathf.Clamp(swipe.magnitude / swipeTime / 8000f, 0.2f, 1.2f);
         kickToTargetDistance = Vector3.Distance(playerController.playerBall.transform.position, ballEndPosition);
 
         playerController.StartKick();

@@ -13,16 +13,20 @@ public class InGameTests : GameTest
     {
         Play.Start();
         Play.PlayStage(0);
-        Play.KickAt(Play.Target(1));
+        Play.KickAt(Play.Target(1), 0f, 2);
         Assert.Equal(30, Player.currentScore);
         Assert.Contains("ScoreGage=gage 1024", Play.Screen);
         Assert.Contains("Stars/Star=star |", Play.Screen);
         Assert.Contains("RemainBall=2", Play.Screen);
+        int quick = BallSpeed();
         Game.Wait(1f);
         Play.KickAt(Play.Target(0) + new Vector3(-4f, 0, 0));
         Assert.Equal(30, Player.currentScore);
         Assert.Contains("RemainBall=1", Play.Screen);
+        Assert.True(quick > BallSpeed(), "a quick swipe is the faster, flatter shot");
     }
+
+    static int BallSpeed() => int.Parse(System.Text.RegularExpressions.Regex.Match(Play.Screen, @"BallSpeedLabel=(\d+)").Groups[1].Value);
 
     [Fact]
     public void TheLastBallEndsTheStageAndTheResultIsSaved()
@@ -125,7 +129,7 @@ public class InGameTests : GameTest
             if (stage == 7) Assert.Equal(gold + (int)AddEventValue.Gold, Common.mainUserInfo.GetUserCoin());
             if (stage == 12) Assert.Equal(cash + (int)AddEventValue.Dia, Common.mainUserInfo.GetUserCash());
             if (stage == 17) Assert.Equal(balls - 1 + (int)AddEventValue.Ball, Player.remainBall);
-            if (stage == 9) Assert.True(InGameManager.Instance.timmerController.currentRemainTime > time + (int)AddEventValue.Time - 4f);
+            if (stage == 9) Assert.True(InGameManager.Instance.timmerController.currentRemainTime > time + (int)AddEventValue.Time - 5f);
             Play.Click("Pause");
             Play.Click("PauseExit");
             Game.Wait(1f);

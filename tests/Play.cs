@@ -90,11 +90,11 @@ static class Play
         if (Game.Click("SkipTutorial")) Game.Wait(0.5f);
     }
 
-    /// <summary>A straight swipe up from the ball that lets go on the point, then the ball's flight until the next ball is ready.</summary>
-    public static void KickAt(Vector3 world, float bend = 0f)
+    /// <summary>A swipe up from the ball, one point a frame (by default an unhurried, lofted kick), that lets go on the point, then the ball's flight until the next ball is ready.</summary>
+    public static void KickAt(Vector3 world, float bend = 0f, int frames = 10)
     {
         Vector3 s = InGameManager.Instance.mainCamera.WorldToScreenPoint(world);
-        Game.Swipe(new[] { new Vector2(540, 300), new Vector2((540 + s.x) / 2 + bend, (300 + s.y) / 2), new Vector2(s.x, s.y) });
+        Game.Swipe(Enumerable.Range(0, frames + 1).Select(i => new Vector2(540 + (s.x - 540) * i / frames + (i * 2 == frames ? bend : 0), 300 + (s.y - 300) * i / frames)).ToList());
         Game.Wait(3.5f);
     }
 
