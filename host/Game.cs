@@ -43,13 +43,15 @@ namespace Host
         static string[] Images(UIButton button) => button.GetComponentsInChildren<UITexture>()
             .Where(t => t.mainTexture != null && t.mainTexture.name.Length > 0).Select(t => t.mainTexture.name).ToArray();
 
-        /// <summary>Taps the active button of that name, path, text, or picture; false when there is none.</summary>
+        /// <summary>Taps the active button of that name, path, text, or picture (NAME#N: the Nth of those, in screen order; else the last); false when there is none.</summary>
         public static bool Click(string name)
         {
+            int hash = name.LastIndexOf('#'), n = 0;
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n)) name = name.Substring(0, hash);
             List<UIButton> buttons = Buttons();
-            UIButton button = buttons.LastOrDefault(b => b.name == name || Path(b.transform).EndsWith("/" + name))
-                ?? buttons.LastOrDefault(b => Text(b.gameObject) == name)
-                ?? buttons.LastOrDefault(b => Images(b).Contains(name));
+            Func<UIButton, bool>[] answers = { b => b.name == name || Path(b.transform).EndsWith("/" + name), b => Text(b.gameObject) == name, b => Images(b).Contains(name) };
+            List<UIButton> found = answers.Select(a => buttons.Where(a).ToList()).FirstOrDefault(l => l.Count > 0) ?? new List<UIButton>();
+            UIButton button = n > 0 ? found.ElementAtOrDefault(n - 1) : found.LastOrDefault();
             if (button == null) return false;
             button.OnClick();
             Wait(0.2f);

@@ -1,6 +1,6 @@
 // The start: runs the game as the phone would and reads the player's commands from standard input,
 // printing what the screen shows after each one.
-//   click NAME | back | swipe X1 Y1 X2 Y2 ... | wait SECONDS | quit
+//   click NAME[#N] | back | swipe X1 Y1 X2 Y2 ... | wait SECONDS | quit
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -42,7 +42,7 @@ namespace Host
                         else Console.WriteLine("swipe needs two points or more");
                         break;
                     default:
-                        Console.WriteLine("commands: click NAME, back, swipe X1 Y1 X2 Y2 ..., wait SECONDS, quit");
+                        Console.WriteLine("commands: click NAME[#N], back, swipe X1 Y1 X2 Y2 ..., wait SECONDS, quit");
                         continue;
                 }
                 Console.Write(Game.Screen());

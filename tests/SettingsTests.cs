@@ -143,15 +143,19 @@ public class SettingsTests : GameTest
     }
 
     [Fact]
-    public void AFailingRewardServerGivesTheFailureDialog()
+    public void AFailingRewardServerOrNoNetworkGivesTheFailureDialog()
     {
-        Play.Start(false, "STUB_WEB_SERVER=http://127.0.0.1:9");
-        Play.Click("Setting");
-        Play.Click("Support");
-        Play.Click("Confirm");
-        Game.Wait(1f);
-        Assert.Contains("dialog: " + StringDatabase.GetString("UI_VelrovoRewardFailTitle"), Play.Screen);
-        Assert.Equal(100, Common.mainUserInfo.GetUserCash());
+        foreach (string setting in new[] { "STUB_WEB_SERVER=http://127.0.0.1:9", "STUB_NETWORK=off" })
+        {
+            Play.Start(false, setting);
+            Play.Profile(u => u.userSuppotUUID = "0000-1111-AAAABBBBCCCC", setting, "STUB_REWARDS=AAAABBBBCCCC:1314=50");
+            Play.Click("Setting");
+            Play.Click("Support");
+            Play.Click("Confirm");
+            Game.Wait(1f);
+            Assert.Contains("dialog: " + StringDatabase.GetString("UI_VelrovoRewardFailTitle"), Play.Screen);
+            Assert.Equal(100, Common.mainUserInfo.GetUserCash());
+        }
     }
 
     [Fact]

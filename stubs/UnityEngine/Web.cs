@@ -2,7 +2,8 @@
 // background; the first look at isDone waits for the answer (at most the 10 s timeout), so the
 // frames, which the host runs faster than real time, see the same answer in every run. A setting
 // (STUB_WEB_SERVER) sends every request for a host other than this machine to the local
-// replacement of the game's web servers, keeping the path.
+// replacement of the game's web servers, keeping the path. With the network off (STUB_NETWORK) a
+// request ends with an error, as on a device without network.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -61,6 +62,7 @@ namespace UnityEngine
             try
             {
                 if (address.StartsWith("file://")) { result = File.ReadAllBytes(new Uri(address).LocalPath); return; }
+                if (!StubSettings.On("STUB_NETWORK", true)) { failure = "Cannot resolve destination host"; return; }
                 HttpResponseMessage response = form == null
                     ? await client.GetAsync(address)
                     : await client.PostAsync(address, new FormUrlEncodedContent(form.fields));
