@@ -148,22 +148,25 @@ public class InGameTests : GameTest
     }
 
     [Fact]
-    public void ClearingAGroupsLastStageWithEnoughStarsOpensTheNextGroup()
+    public void ClearingAGroupsLastStageOpensTheNextGroupOnlyWithEnoughStars()
     {
-        Play.Start();
-        Play.Profile(u =>
+        foreach (int stars in new[] { 1, 2 })
         {
-            u.currentStageIndex = 14;
-            for (int i = 0; i < 14; i++) u.stageStars[i] = 1;
-        });
-        Play.PlayStage(14);
-        Play.KickAt(Play.Target(0));
-        Play.KickAt(Play.Target(2));
-        while (Player.remainBall > 0) Play.KickAt(new Vector3(8f, 6f, 20f));
-        Game.Wait(1f);
-        Assert.Contains("open: WinResult", Play.Screen);
-        Assert.Contains("dialog: ", Play.Screen);
-        Assert.Equal(15, (int)Common.mainUserInfo.currentStageIndex);
+            Play.Start();
+            Play.Profile(u =>
+            {
+                u.currentStageIndex = 14;
+                for (int i = 0; i < 14; i++) u.stageStars[i] = stars;
+            });
+            Play.PlayStage(14);
+            Play.KickAt(Play.Target(0));
+            Play.KickAt(Play.Target(2));
+            while (Player.remainBall > 0) Play.KickAt(new Vector3(8f, 6f, 20f));
+            Game.Wait(1f);
+            Assert.Contains("open: WinResult", Play.Screen);
+            Assert.Contains(stars == 1 ? "more stars in EUROPE to open SOUTH AMERICA." : "SOUTH AMERICA is now open!", Play.Screen);
+            Assert.Equal(stars == 1 ? 14 : 15, (int)Common.mainUserInfo.currentStageIndex);
+        }
         Play.Click("Confirm");
         Play.Click("NextStage");
         Game.Wait(1f);
