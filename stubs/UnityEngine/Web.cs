@@ -62,7 +62,7 @@ namespace UnityEngine
             try
             {
                 if (address.StartsWith("file://")) { result = File.ReadAllBytes(new Uri(address).LocalPath); return; }
-                if (!StubSettings.On("STUB_NETWORK", true)) { failure = "Cannot resolve destination host"; return; }
+                if (Application.internetReachability == NetworkReachability.NotReachable) { failure = "Cannot resolve destination host"; return; }
                 HttpResponseMessage response = form == null
                     ? await client.GetAsync(address)
                     : await client.PostAsync(address, new FormUrlEncodedContent(form.fields));
