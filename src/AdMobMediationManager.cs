@@ -183,7 +183,7 @@ public class AdMobMediationManager : MonoBehaviour
     {
         if (_SmallBannerView_Adx != null) { _SmallBannerView_Adx.Destroy(); }
         if (_SmallBannerView != null) { _SmallBannerView.Destroy(); }
-        if (_Interstitial != null) { _Interstitial.Destroy(); }
+        if (_Interstitial != null) { _Interstitial.Destroy(); _Interstitial = null; isLoadedInterstitial = _Interstitial_Adx != null && _Interstitial_Adx.IsLoaded(); }
 
         Debug.Log("Destroy Banner.");
     }
@@ -200,6 +200,7 @@ public class AdMobMediationManager : MonoBehaviour
         isLoadedInterstitial = false;
         isInterstitialLoading = true;
 
+        if (_Interstitial_Adx != null) { _Interstitial_Adx.Destroy(); }
         _Interstitial_Adx = null;
 
         _Interstitial_Adx = new InterstitialAd(_strAdInterstitialUnitID_Adx);
@@ -247,7 +248,7 @@ public class AdMobMediationManager : MonoBehaviour
             SoundManager.Instance.SetEnableSFX(false);
         }
 
-        if (isLoadedInterstitial && Application.internetReachability != NetworkReachability.NotReachable && _Interstitial_Adx.IsLoaded())
+        if (isLoadedInterstitial && Application.internetReachability != NetworkReachability.NotReachable && _Interstitial_Adx != null && _Interstitial_Adx.IsLoaded())
         {
             _Interstitial_Adx.Show();
         }
@@ -310,6 +311,7 @@ public class AdMobMediationManager : MonoBehaviour
         isLoadedInterstitial = false;
         isInterstitialLoading = true;
 
+        if (_Interstitial != null) { _Interstitial.Destroy(); }
         _Interstitial = null;
 
         _Interstitial = new InterstitialAd(_strAdInterstitialUnitID);
@@ -357,7 +359,7 @@ public class AdMobMediationManager : MonoBehaviour
             SoundManager.Instance.SetEnableSFX(false);
         }
 
-        if (isLoadedInterstitial && Application.internetReachability != NetworkReachability.NotReachable && _Interstitial.IsLoaded())
+        if (isLoadedInterstitial && Application.internetReachability != NetworkReachability.NotReachable && _Interstitial != null && _Interstitial.IsLoaded())
         {
             _Interstitial.Show();
         }
@@ -523,7 +525,7 @@ public class AdMobMediationManager : MonoBehaviour
         _Interstitial_Adx.OnAdLoaded -= this.HandleInterstitialLoadedAdx;
         _Interstitial_Adx.OnAdFailedToLoad -= this.HandleInterstitialFailedToLoadAdx;
 
-        if (_Interstitial_Adx != null) { _Interstitial_Adx = null; }
+        if (_Interstitial_Adx != null) { _Interstitial_Adx.Destroy(); _Interstitial_Adx = null; }
 
         LoadInterstitial();
 

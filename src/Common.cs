@@ -567,7 +567,7 @@ public class Common : MonoBehaviour
         else if(plugin.StartsWith("hi"))
             deviceLang = "in";
         else
-            deviceLang = "es";
+            deviceLang = "us";
 
         Debug.Log(">>>>>>>>>>>>>>>>>>>>>>>>>>> GetDeviceLangByAds : " + deviceLang);
         return deviceLang;

@@ -90,7 +90,7 @@ public class GameCloudSaveManager : MonoBehaviour
 		{
 			cloudSaveLoading = true;
 			Debug.Log("New  Game Save Requested, Creating new save..");
-			MakeScreenshotAndSaveGameData();
+			StartCoroutine(MakeScreenshotAndSaveGameData());
 		}
 	}
 
@@ -145,7 +145,7 @@ public class GameCloudSaveManager : MonoBehaviour
 	{
 		Debug.Log("New  Game Save Requested, Creating new save..");
 		
-		MakeScreenshotAndSaveGameData();
+		StartCoroutine(MakeScreenshotAndSaveGameData());
 	}
 	
 	public void ActionGameSaveLoaded (GP_SpanshotLoadResult result)
@@ -172,8 +172,9 @@ public class GameCloudSaveManager : MonoBehaviour
 		}
 	}
 
-	public void MakeScreenshotAndSaveGameData()
+	public IEnumerator MakeScreenshotAndSaveGameData()
 	{
+		yield return new WaitForEndOfFrame();
 		int Width = Screen.width / 2;
 		int Height = Screen.height / 2;
 	

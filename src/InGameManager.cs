@@ -157,7 +157,7 @@ public class InGameManager : MonoBehaviour
 
         if (Common.gamePlayMode >= GamePlayMode.Multi_0 && Common.gamePlayMode <= GamePlayMode.Multi_4)
         {
-            Common.mainUserInfo.SetUserGold(NetworkManager.Instance.bettingPrice * -1, GamePlayMode.Multi_0 + "_BettingPrice");
+            Common.mainUserInfo.SetUserGold(NetworkManager.Instance.bettingPrice * -1, Common.gamePlayMode + "_BettingPrice");
             FacebookManager.Instance.LogAppEventBuyItem("MultiStartEntryFee", Common.gamePlayMode.ToString(), Common.gamePlayMode.ToString(), NetworkManager.Instance.bettingPrice);
         }
 
@@ -381,7 +381,7 @@ public class InGameManager : MonoBehaviour
         {
             playerController.currentScore = 0;
             if (rivalPlayerController.currentScore <= 0)
-                rivalPlayerController.currentScore = new int[] { 10, 20, 30, 40, 50 }[UnityEngine.Random.Range(0, 4)];
+                rivalPlayerController.currentScore = new int[] { 10, 20, 30, 40, 50 }[UnityEngine.Random.Range(0, 5)];
             timmerController.currentRemainTime = 0f;
 
 
@@ -819,7 +819,7 @@ public class InGameManager : MonoBehaviour
         {
             playerController.currentScore = 0;
             if (rivalPlayerController.currentScore <= 0)
-                rivalPlayerController.currentScore = new int[] { 10, 20, 30, 40, 50 }[UnityEngine.Random.Range(0, 4)];
+                rivalPlayerController.currentScore = new int[] { 10, 20, 30, 40, 50 }[UnityEngine.Random.Range(0, 5)];
             timmerController.currentRemainTime = 0f;
 
 
@@ -1259,7 +1259,7 @@ public class InGameManager : MonoBehaviour
         {
             playerController.currentScore = 0;
             if (rivalPlayerController.currentScore <= 0)
-                rivalPlayerController.currentScore = new int[] { 10, 20, 30, 40, 50 }[UnityEngine.Random.Range(0, 4)];
+                rivalPlayerController.currentScore = new int[] { 10, 20, 30, 40, 50 }[UnityEngine.Random.Range(0, 5)];
             timmerController.currentRemainTime = 0f;
 
 

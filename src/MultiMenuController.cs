@@ -31,6 +31,11 @@ public class MultiMenuController : MonoBehaviour {
         matchWaitPanel.SetActive(false);
     }
 
+    private void OnDestroy()
+    {
+        UM_GameServiceManager.OnPlayerDisconnected -= OnPlayerDisconnected;
+    }
+
     private void Start () {
         NetworkManager.Instance.isSendData = false;
         NetworkManager.Instance.isRecvData = false;
@@ -157,6 +162,7 @@ public class MultiMenuController : MonoBehaviour {
 
         Common.gamePlayMode = EnumUtil<GamePlayMode>.Parse("Multi_" + selectedIndex);
 
+        UM_GameServiceManager.OnPlayerDisconnected -= OnPlayerDisconnected;
         UM_GameServiceManager.OnPlayerDisconnected += OnPlayerDisconnected;
         NetworkManager.Instance.OnDisconnected = OnDisconnected;
         NetworkManager.Instance.OnConnectedRival = OnConnectedRival;
@@ -466,7 +472,7 @@ public class MultiMenuController : MonoBehaviour {
         Packet_PlayerInfo packet_playerInfo = LitJson.JsonMapper.ToObject<Packet_PlayerInfo>(recvPacketStr);
         if (Common.rivalUserInfo == null)
             Common.rivalUserInfo = new UserInfo();
-        Common.rivalUserInfo = new UserInfo();
+        Common.rivalUserInfo = new UserInfo { userUUID = Common.rivalUserInfo.userUUID };
 
         GameDataBase gameDataBase = GameDataBase.GetInstance();
         Common.rivalUserInfo.equipItemIndexs[9] = ItemIndexOrDefault(packet_playerInfo.ball, gameDataBase.GetItemDatasByPartstype(PlayerPartsType.Ball).Length);

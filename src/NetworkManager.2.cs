@@ -160,6 +160,7 @@ public class NetworkManager : MonoBehaviour {
 	}
 
 	public void ConnectRoom (GamePlayMode gamePlayMode) {
+		UM_GameServiceManager.OnPlayerDisconnected -=OnPlayerDisconnected;
 		UM_GameServiceManager.OnPlayerDisconnected +=OnPlayerDisconnected;
 
         int variant = 0;

@@ -120,6 +120,7 @@ public class PlatformToolsManager : MonoBehaviour {
 		}
 		#endif
 
+		return false;
 	}
 
     public string GetDeviceUUID()
@@ -163,7 +164,7 @@ public class PlatformToolsManager : MonoBehaviour {
                 using (AndroidJavaObject obj_Context = obj_Activity.Call<AndroidJavaObject>("getApplicationContext")) {
                     using (AndroidJavaObject obj_PackageManager = obj_Context.Call<AndroidJavaObject>("getPackageManager")) {
 
-                        installerID = obj_PackageManager.Call<string>("getInstallerPackageName", new object[]{"com.android.vending"});
+                        installerID = IsAppInstalled("com.android.vending") ? obj_PackageManager.Call<string>("getInstallerPackageName", new object[]{"com.android.vending"}) : string.Empty;
 
                         if (string.IsNullOrEmpty(installerID)) {
 
@@ -203,8 +204,12 @@ public class PlatformToolsManager : MonoBehaviour {
     public string GetGDPRCoumtryCode()
     {
         string countryInfo = "none";
-        AndroidJavaObject tmObjClass = new AndroidJavaObject("android.telephony.TelephonyManager");
-        countryInfo = tmObjClass.Call<string>("getNetworkCountryIso");
+        using (AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+        using (AndroidJavaObject obj_Activity = cls_UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
+        using (AndroidJavaObject tmObjClass = obj_Activity.Call<AndroidJavaObject>("getSystemService", "phone"))
+        {
+            countryInfo = tmObjClass.Call<string>("getNetworkCountryIso");
+        }
         return countryInfo;
     }
 

@@ -68,6 +68,10 @@ public class MultiTests : GameTest
         Play.Click("GoToLobbyButton");
         Game.Wait(2f);
         Assert.Contains("open: Lobby, HomeMenu", Play.Screen);
+        Play.Click("Setting");
+        Play.Click("GoogleLogin");
+        Play.Click("Confirm");
+        Assert.DoesNotContain("dialog:", Play.Screen);
     }
 
     [Fact]

@@ -54,6 +54,7 @@ namespace UnityEngine
             switch (o.className + "." + method)
             {
                 case "android.app.Activity.getApplicationContext": return new AndroidJavaObject("android.content.Context");
+                case "android.app.Activity.getSystemService": return new AndroidJavaObject("android.telephony.TelephonyManager");
                 case "android.content.Context.getPackageManager": return new AndroidJavaObject("android.content.pm.PackageManager");
                 case "android.content.Context.getPackageName": return Application.identifier;
                 case "android.content.pm.PackageManager.getPackageInfo": return new AndroidJavaObject("android.content.pm.PackageInfo");
