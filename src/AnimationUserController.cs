@@ -31,7 +31,7 @@ public class AnimationUserController : MonoBehaviour {
 		// 0 to 1 falls below 0.3.
 		string[] paramArray = param.Split(',');
 
-		if (Random.Range(0.0f, 1.0f) < float.Parse(paramArray[0])) {
+		if (Random.Range(0.0f, 1.0f) < float.Parse(paramArray[0], System.Globalization.CultureInfo.InvariantCulture)) {
 			animator.SetTrigger(paramArray[1]);
 		}
 	}

@@ -68,7 +68,7 @@ public class BallController : MonoBehaviour
 
         float kickAngle = Mathf.Clamp(kickPower * 35, 1, 32);
         ballRigidbody.AddForceAtPosition(BallisticVel(endBallPosition, kickAngle) + new Vector3(curvedValue * 0.2f, 0, 0),
-                                            new Vector3(curvedValue, kickPower,0) / 2,
+                                            transform.position + new Vector3(curvedValue, kickPower,0) / 2,
                                             ForceMode.VelocityChange);
     }
 

@@ -37,7 +37,7 @@ public class CareerMenuController : MonoBehaviour
 			scrollView.ResetPosition();
 		}
 		int num = 0;
-		if (Common.mainUserInfo.currentStageIndex < GameDataBase.GetInstance().stageGroupDatase.Count)
+		if (Common.mainUserInfo.currentStageIndex < GameDataBase.GetInstance().stageDatase.Count)
 		{
 			num = Common.mainUserInfo.currentStageIndex;
 		}

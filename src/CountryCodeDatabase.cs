@@ -85,10 +85,9 @@ public class CountryCodeDatabase : MonoBehaviour {
 
 	public static string GetNationalFlagName(string a2Code) {
 		for(int i = 0; i < countryCodeDatas.Count; i++) {
-			// The argument is used as a regular-expression pattern that matches anywhere within
-			// the stored code, ignoring case. The first matching entry wins, and "none" comes back
-			// when nothing matches.
-			if(Regex.IsMatch(countryCodeDatas[i].a2Code, a2Code, RegexOptions.IgnoreCase))
+			// The argument must equal the stored code, ignoring case. The first matching entry
+			// wins, and "none" comes back when nothing matches.
+			if(string.Equals(countryCodeDatas[i].a2Code, a2Code, System.StringComparison.OrdinalIgnoreCase))
 				return countryCodeDatas[i].spriteName;
 		}
 

@@ -93,7 +93,7 @@ public class DialogController : MonoBehaviour
 		} else if (this.dialogType == DialogType.CONFIRM) {
 			if ( this._confirmCallback != null ) {
 				SoundManager.Instance.PlaySFX ("sys_button");
-				this._confirmCallback ();
+				this.OnClickedConfirm ();
 			} else {
 				SoundManager.Instance.PlaySFX ("sys_back_button");
 				this.OnClickedCancel ();

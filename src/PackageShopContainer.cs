@@ -42,7 +42,7 @@ public class PackageShopContainer : MonoBehaviour
             return;
         }
 
-        string todayString = System.DateTime.Now.Year.ToString() + System.DateTime.Now.Month.ToString() + System.DateTime.Now.Day.ToString();
+        string todayString = System.DateTime.Now.ToString("yyyyMMdd");
         string todayNoShowStatusString = Prefs.GetString(PrefsKeys.PackageTodayNoShow, "Show");
         if(Prefs.GetString(PrefsKeys.PackageTodayNoShow, "Show") == todayString && isDirect == false)
         {
@@ -365,7 +365,7 @@ public class PackageShopContainer : MonoBehaviour
         }
         else
         {
-            string todayString = System.DateTime.Now.Year.ToString() + System.DateTime.Now.Month.ToString() + System.DateTime.Now.Day.ToString();
+            string todayString = System.DateTime.Now.ToString("yyyyMMdd");
             Prefs.SetString(PrefsKeys.PackageTodayNoShow, todayString);
             todayNoShowCheck.SetActive(true);
         }

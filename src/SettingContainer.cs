@@ -202,7 +202,7 @@ public class SettingContainer : MonoBehaviour {
 			lastSaveTimeLabel.gameObject.SetActive(false);
 		} else {
 			lastSaveTimeLabel.gameObject.SetActive(true);
-			lastSaveTimeLabel.text = string.Format(StringDatabase.GetString("UI_LastSaveDate"), Common.mainUserInfo.GetSaveDateTime().ToLocalTime().ToString("yyyy -MM-dd HH:mm:ss"));
+			lastSaveTimeLabel.text = string.Format(StringDatabase.GetString("UI_LastSaveDate"), Common.mainUserInfo.GetSaveDateTime().ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss"));
 		}
 	}
 
@@ -247,7 +247,7 @@ public class SettingContainer : MonoBehaviour {
 		yield return www;
 
 		if (www.error == null) {
-			supportRewardRequest  = int.Parse(www.text);
+			int.TryParse(www.text, out supportRewardRequest);
 			if (supportRewardRequest <= 0) {
 				SetLoading();
 				DialogController.CreateDialog(StringDatabase.GetString("UI_VelrovoRewardFailTitle"),

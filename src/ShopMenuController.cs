@@ -148,7 +148,7 @@ public class ShopMenuController : MonoBehaviour
                 break;
         }
 
-        subMenuItemGrid.gameObject.SetActive(true);
+        subMenuItemGrid.gameObject.SetActive(selectedSubMenu != PlayerPartsType.Start);
         subMenuItemGrid.Reposition();
 
         itemSelectController.shotMenuRoot = this;

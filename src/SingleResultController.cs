@@ -129,6 +129,7 @@ public class SingleResultController : MonoBehaviour
 
         SoundManager.Instance.PlaySFX("Result_Win");
 
+        finalRewardGold = 0;
         if (Common.currentStageData.score2 <= playerController.currentScore)
         {   // 별3개 스코어
             if (Common.mainUserInfo.stageStars[Common.currentStageData.index] < 3)

@@ -35,7 +35,7 @@ public class StageGroupController : MonoBehaviour
         for (int i = groupIndex * Common.maxStageCountPerGroup; i < (groupIndex + 1)  * Common.maxStageCountPerGroup; i++)
         {
             GameObject buttonController = GameObject.Instantiate(stageButton, stageButtonGrid.transform);
-            buttonController.GetComponent<StageButtonController>().Initialize(stageData[i], (Common.mainUserInfo.currentStageIndex >= i), Common.mainUserInfo.stageStars[i], i == Common.mainUserInfo.currentStageIndex);
+            buttonController.GetComponent<StageButtonController>().Initialize(stageData[i], (Common.mainUserInfo.currentStageIndex > i), Common.mainUserInfo.stageStars[i], i == Common.mainUserInfo.currentStageIndex);
             if (Common.mainUserInfo.currentStageIndex >= i) {
                 buttonController.GetComponent<StageButtonController>().clickedCallFunction = startStageCallFunc;
             }

@@ -58,7 +58,7 @@ public class TunnelController : MonoBehaviour {
 		breakTunnel.transform.rotation = this.transform.rotation;
 		// The copy takes the inner ring's scale and this object's rotation, then turns a further
 		// 90 degrees about its own right axis.
-		breakTunnel.transform.Rotate(breakTunnel.transform.right, 90);
+		breakTunnel.transform.Rotate(Vector3.right, 90);
 
 		for(int i = 0; i < breakTunnel.transform.childCount; i++) {
 			Transform child = breakTunnel.transform.GetChild(i);

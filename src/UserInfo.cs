@@ -129,9 +129,9 @@ public class UserInfo
         {
             Common.mainUserInfo = Serializer.Deserialize<UserInfo>(str);
 
-            if (userSuppotUUID == string.Empty)
+            if (Common.mainUserInfo.userSuppotUUID == string.Empty)
             {
-                userSuppotUUID = PlatformToolsManager.Instance.GetDeviceUUID();
+                Common.mainUserInfo.userSuppotUUID = PlatformToolsManager.Instance.GetDeviceUUID();
             }
         }
 

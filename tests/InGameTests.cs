@@ -84,15 +84,17 @@ public class InGameTests : GameTest
         Assert.Contains("PauseMenu", Play.Screen);
     }
 
-    static void MissEveryBall()
+    static void MissEveryBall(string result = "LoseResult")
     {
         while (Player.remainBall > 0) Play.KickAt(new Vector3(8f, 6f, 20f));
         Game.Wait(1f);
-        Assert.Contains("open: LoseResult", Play.Screen);
+        Assert.Contains("open: " + result, Play.Screen);
     }
 
+    static string Reward() => System.Text.RegularExpressions.Regex.Match(Play.Screen, @"RewardCoin=(\d+)").Groups[1].Value;
+
     [Fact]
-    public void AFailedStageContinuesForDia()
+    public void AStageContinuesForDiaOrByVideo()
     {
         Play.Start();
         Play.Profile(u => u.cash = 200);
@@ -112,6 +114,18 @@ public class InGameTests : GameTest
         Play.Click("Confirm");
         Assert.Contains("ChargeShop", Play.Screen);
         Assert.Equal(0, Player.remainBall);
+
+        Play.Start();
+        Play.PlayStage(0);
+        Play.KickAt(Play.Target(1));
+        MissEveryBall("WinResult");
+        string reward = Reward();
+        Play.Click("ViewADHelpRestartButton");
+        Play.Click("Confirm");
+        Game.Wait(1f);
+        MissEveryBall("WinResult");
+        Assert.Equal(reward, Reward());
+        Assert.Equal(30000 + 2 * int.Parse(reward), Common.mainUserInfo.GetUserCoin());
     }
 
     [Fact]
@@ -214,5 +228,9 @@ public class InGameTests : GameTest
         Play.KickAt(Play.Target(1), 300f);
         Assert.True(Player.kickController.spinPower < 0f);
         Assert.Equal(Play.Target(1).x, Player.kickController.ballEndPosition.x, 1);
+        Vector3 side = InGameManager.Instance.mainCamera.WorldToScreenPoint(Play.Target(0));
+        Game.Swipe(new[] { new Vector2(540, 300), new Vector2(side.x, side.y) });
+        Game.Wait(0.3f);
+        Assert.Equal(0f, Player.playerBall.GetComponent<Rigidbody>().angularVelocity.y, 2);
     }
 }

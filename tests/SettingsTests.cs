@@ -100,7 +100,8 @@ public class SettingsTests : GameTest
         Play.Click("Confirm");
         Game.Wait(4f);
         Assert.Contains("dialog: Save Complete", Play.Screen);
-        Play.Click("Confirm");
+        Game.Back();
+        Assert.DoesNotContain("dialog:", Play.Screen);
         Common.mainUserInfo.SetUserGold(-20000, "test");
         Play.Click("CloudLoad");
         Play.Click("Confirm");
