@@ -18,15 +18,16 @@ public class InGameTests : GameTest
         Assert.Contains("ScoreGage=gage 1024", Play.Screen);
         Assert.Contains("Stars/Star=star |", Play.Screen);
         Assert.Contains("RemainBall=2", Play.Screen);
-        int quick = BallSpeed();
+        int quick = Shown("BallSpeedLabel");
         Game.Wait(1f);
         Play.KickAt(Play.Target(0) + new Vector3(-4f, 0, 0));
         Assert.Equal(30, Player.currentScore);
         Assert.Contains("RemainBall=1", Play.Screen);
-        Assert.True(quick > BallSpeed(), "a quick swipe is the faster, flatter shot");
+        Assert.True(quick > Shown("BallSpeedLabel"), "a quick swipe is the faster, flatter shot");
     }
 
-    static int BallSpeed() => int.Parse(System.Text.RegularExpressions.Regex.Match(Play.Screen, @"BallSpeedLabel=(\d+)").Groups[1].Value);
+    /// <summary>The number a label of that name shows.</summary>
+    static int Shown(string label) => int.Parse(System.Text.RegularExpressions.Regex.Match(Play.Screen, label + @"=(\d+)").Groups[1].Value);
 
     [Fact]
     public void TheLastBallEndsTheStageAndTheResultIsSaved()
@@ -91,8 +92,6 @@ public class InGameTests : GameTest
         Assert.Contains("open: " + result, Play.Screen);
     }
 
-    static string Reward() => System.Text.RegularExpressions.Regex.Match(Play.Screen, @"RewardCoin=(\d+)").Groups[1].Value;
-
     [Fact]
     public void AStageContinuesForDiaOrByVideo()
     {
@@ -119,13 +118,13 @@ public class InGameTests : GameTest
         Play.PlayStage(0);
         Play.KickAt(Play.Target(1));
         MissEveryBall("WinResult");
-        string reward = Reward();
+        int reward = Shown("RewardCoin");
         Play.Click("ViewADHelpRestartButton");
         Play.Click("Confirm");
         Game.Wait(1f);
         MissEveryBall("WinResult");
-        Assert.Equal(reward, Reward());
-        Assert.Equal(30000 + 2 * int.Parse(reward), Common.mainUserInfo.GetUserCoin());
+        Assert.Equal(reward, Shown("RewardCoin"));
+        Assert.Equal(30000 + 2 * reward, Common.mainUserInfo.GetUserCoin());
     }
 
     [Fact]
