@@ -25,27 +25,27 @@ public class CareerMenuController : MonoBehaviour
 
 	private void InitStageScrollView()
 	{
-		GameObject gameObject = Common.ResourceLoad("Prefabs/UI/StageGroup", FileType.prefab, true) as GameObject;
+		GameObject stageGroupPrefab = Common.ResourceLoad("Prefabs/UI/StageGroup", FileType.prefab, true) as GameObject;
 		for (int i = 0; i < GameDataBase.GetInstance().stageGroupDatase.Count; i++)
 		{
-			GameObject gameObject2 = UnityEngine.Object.Instantiate(gameObject, scrollView.transform);
-			gameObject2.transform.localScale = Vector3.one;
-			gameObject2.transform.rotation = Quaternion.identity;
-			gameObject2.transform.localPosition = new Vector3(0f, (float)(i * -570), 0f);
-			gameObject2.GetComponent<StageGroupController>().Initialize(i, OnSelectedState);
-			stageGroups.Add(gameObject2);
+			GameObject stageGroup = UnityEngine.Object.Instantiate(stageGroupPrefab, scrollView.transform);
+			stageGroup.transform.localScale = Vector3.one;
+			stageGroup.transform.rotation = Quaternion.identity;
+			stageGroup.transform.localPosition = new Vector3(0f, i * -570, 0f);
+			stageGroup.GetComponent<StageGroupController>().Initialize(i, OnSelectedState);
+			stageGroups.Add(stageGroup);
 			scrollView.ResetPosition();
 		}
-		int num = 0;
+		int focusStageIndex = 0;
 		if (Common.mainUserInfo.currentStageIndex < GameDataBase.GetInstance().stageDatase.Count)
 		{
-			num = Common.mainUserInfo.currentStageIndex;
+			focusStageIndex = Common.mainUserInfo.currentStageIndex;
 		}
 		else
 		{
-			num = Common.mainUserInfo.currentStageIndex - 1;
+			focusStageIndex = Common.mainUserInfo.currentStageIndex - 1;
 		}
-		moveOffset = (float)(num / Common.maxStageCountPerGroup * 570);
+		moveOffset = focusStageIndex / Common.maxStageCountPerGroup * 570;
 		Vector3 clipOffset = scrollView.panel.clipOffset;
 		clipOffset.y -= moveOffset;
 		scrollView.panel.clipOffset = clipOffset;

@@ -60,19 +60,19 @@ public class DailyMissionController : MonoBehaviour
 
         for (int i = 0; i < totalDailyCount; i++)
         {
-            DailyRewardItemData itemDatam = GameDataBase.GetInstance().dailyRewardItemDatabase[i];
+            DailyRewardItemData itemData = GameDataBase.GetInstance().dailyRewardItemDatabase[i];
 
-            if (itemDatam.itemType == RewardType.Gold)
+            if (itemData.itemType == RewardType.Gold)
             {
                 dailyButtonContainers[i].transform.Find("GoldLabel/CoinSprite").GetComponent<UISprite>().spriteName = "coin";
             }
-            else if (itemDatam.itemType == RewardType.Dia)
+            else if (itemData.itemType == RewardType.Dia)
             {   
                 dailyButtonContainers[i].transform.Find("GoldLabel/CoinSprite").GetComponent<UISprite>().spriteName = "cash";
             }
             
             dailyButtonContainers[i].transform.Find("DayLabel").GetComponent<UILabel>().color = NGUIMath.HexToColor(0xFFFFFFD2);
-            dailyButtonContainers[i].transform.Find("GoldLabel").GetComponent<UILabel>().text = itemDatam.value.ToString("#,###");
+            dailyButtonContainers[i].transform.Find("GoldLabel").GetComponent<UILabel>().text = itemData.value.ToString("#,###");
             dailyButtonContainers[i].transform.Find("GetButton").gameObject.SetActive(false);
             dailyButtonContainers[i].transform.Find("Cleard").gameObject.SetActive(false);
 
@@ -85,8 +85,8 @@ public class DailyMissionController : MonoBehaviour
                 }
                 else
                 {
-                    nowRecvItem = itemDatam.itemType ;
-                    nowRecvItemValue = (int)itemDatam.value;
+                    nowRecvItem = itemData.itemType ;
+                    nowRecvItemValue = (int)itemData.value;
                     dailyButtonContainers[i].transform.Find("GetButton").gameObject.SetActive(true);
                     dailyButtonContainers[i].transform.Find("Cleard").gameObject.SetActive(false);
                 }

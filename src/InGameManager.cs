@@ -168,21 +168,21 @@ public class InGameManager : MonoBehaviour
             Common.rivalUserInfo.countryCode = "North-Korea";
 
             ItemData[] items = GameDataBase.GetInstance().GetItemDatasByPartstype(PlayerPartsType.Ball);
-            Common.rivalUserInfo.equipItemIndexs[9] = UnityEngine.Random.Range(0, items.Length);
+            Common.rivalUserInfo.equipItemIndexs[(int)PlayerPartsType.Ball] = UnityEngine.Random.Range(0, items.Length);
             items = GameDataBase.GetInstance().GetItemDatasByPartstype(PlayerPartsType.Hair);
-            Common.rivalUserInfo.equipItemIndexs[3] = UnityEngine.Random.Range(0, items.Length);
+            Common.rivalUserInfo.equipItemIndexs[(int)PlayerPartsType.Hair] = UnityEngine.Random.Range(0, items.Length);
             items = GameDataBase.GetInstance().GetItemDatasByPartstype(PlayerPartsType.Glasses);
-            Common.rivalUserInfo.equipItemIndexs[1] = UnityEngine.Random.Range(0, items.Length);
+            Common.rivalUserInfo.equipItemIndexs[(int)PlayerPartsType.Glasses] = UnityEngine.Random.Range(0, items.Length);
             items = GameDataBase.GetInstance().GetItemDatasByPartstype(PlayerPartsType.Top);
-            Common.rivalUserInfo.equipItemIndexs[5] = UnityEngine.Random.Range(0, items.Length);
+            Common.rivalUserInfo.equipItemIndexs[(int)PlayerPartsType.Top] = UnityEngine.Random.Range(0, items.Length);
             items = GameDataBase.GetInstance().GetItemDatasByPartstype(PlayerPartsType.Bottom);
-            Common.rivalUserInfo.equipItemIndexs[6] = UnityEngine.Random.Range(0, items.Length);
+            Common.rivalUserInfo.equipItemIndexs[(int)PlayerPartsType.Bottom] = UnityEngine.Random.Range(0, items.Length);
             items = GameDataBase.GetInstance().GetItemDatasByPartstype(PlayerPartsType.Socks);
-            Common.rivalUserInfo.equipItemIndexs[7] = UnityEngine.Random.Range(0, items.Length);
+            Common.rivalUserInfo.equipItemIndexs[(int)PlayerPartsType.Socks] = UnityEngine.Random.Range(0, items.Length);
             items = GameDataBase.GetInstance().GetItemDatasByPartstype(PlayerPartsType.Shoes);
-            Common.rivalUserInfo.equipItemIndexs[8] = UnityEngine.Random.Range(0, items.Length);
-            Common.rivalUserInfo.equipItemIndexs[2] = UnityEngine.Random.Range(0, Common.skinColors.Length);
-            Common.rivalUserInfo.equipItemIndexs[4] = UnityEngine.Random.Range(0, Common.hairColors.Length);
+            Common.rivalUserInfo.equipItemIndexs[(int)PlayerPartsType.Shoes] = UnityEngine.Random.Range(0, items.Length);
+            Common.rivalUserInfo.equipItemIndexs[(int)PlayerPartsType.Body] = UnityEngine.Random.Range(0, Common.skinColors.Length);
+            Common.rivalUserInfo.equipItemIndexs[(int)PlayerPartsType.HairColor] = UnityEngine.Random.Range(0, Common.hairColors.Length);
 
             Common.currentStageData = new StageData();
             Common.gamePlayMode = GamePlayMode.Multi_0;
@@ -1046,7 +1046,7 @@ public class InGameManager : MonoBehaviour
     {
         RivalDebugResetPosition();
 
-        float shotPower = int.Parse(selecteObject.name.ToString()) / 10f;
+        float shotPower = int.Parse(selecteObject.name) / 10f;
 
         RivalKick(shotPower, 0, 0);
         Invoke("RivalReset", 3f);

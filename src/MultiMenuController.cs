@@ -358,21 +358,21 @@ public class MultiMenuController : MonoBehaviour {
         Common.rivalUserInfo.userUUID = Common.GetRandomName(Common.rivalUserInfo.countryCode);
 
         ItemData[] itemDatas = GameDataBase.GetInstance().GetItemDatasByPartstype(PlayerPartsType.Ball);
-        Common.rivalUserInfo.equipItemIndexs[9] = Random.Range(0, itemDatas.Length);
+        Common.rivalUserInfo.equipItemIndexs[(int)PlayerPartsType.Ball] = Random.Range(0, itemDatas.Length);
         itemDatas = GameDataBase.GetInstance().GetItemDatasByPartstype(PlayerPartsType.Hair);
-        Common.rivalUserInfo.equipItemIndexs[3] = Random.Range(0, itemDatas.Length);
+        Common.rivalUserInfo.equipItemIndexs[(int)PlayerPartsType.Hair] = Random.Range(0, itemDatas.Length);
         itemDatas = GameDataBase.GetInstance().GetItemDatasByPartstype(PlayerPartsType.Glasses);
-        Common.rivalUserInfo.equipItemIndexs[1] = Random.Range(0, itemDatas.Length);
+        Common.rivalUserInfo.equipItemIndexs[(int)PlayerPartsType.Glasses] = Random.Range(0, itemDatas.Length);
         itemDatas = GameDataBase.GetInstance().GetItemDatasByPartstype(PlayerPartsType.Top);
-        Common.rivalUserInfo.equipItemIndexs[5] = Random.Range(0, itemDatas.Length);
+        Common.rivalUserInfo.equipItemIndexs[(int)PlayerPartsType.Top] = Random.Range(0, itemDatas.Length);
         itemDatas = GameDataBase.GetInstance().GetItemDatasByPartstype(PlayerPartsType.Bottom);
-        Common.rivalUserInfo.equipItemIndexs[6] = Random.Range(0, itemDatas.Length);
+        Common.rivalUserInfo.equipItemIndexs[(int)PlayerPartsType.Bottom] = Random.Range(0, itemDatas.Length);
         itemDatas = GameDataBase.GetInstance().GetItemDatasByPartstype(PlayerPartsType.Socks);
-        Common.rivalUserInfo.equipItemIndexs[7] = Random.Range(0, itemDatas.Length);
+        Common.rivalUserInfo.equipItemIndexs[(int)PlayerPartsType.Socks] = Random.Range(0, itemDatas.Length);
         itemDatas = GameDataBase.GetInstance().GetItemDatasByPartstype(PlayerPartsType.Shoes);
-        Common.rivalUserInfo.equipItemIndexs[8] = Random.Range(0, itemDatas.Length);
-        Common.rivalUserInfo.equipItemIndexs[2] = Random.Range(0,Common.skinColors.Length);
-        Common.rivalUserInfo.equipItemIndexs[4] = Random.Range(0, Common.hairColors.Length);
+        Common.rivalUserInfo.equipItemIndexs[(int)PlayerPartsType.Shoes] = Random.Range(0, itemDatas.Length);
+        Common.rivalUserInfo.equipItemIndexs[(int)PlayerPartsType.Body] = Random.Range(0,Common.skinColors.Length);
+        Common.rivalUserInfo.equipItemIndexs[(int)PlayerPartsType.HairColor] = Random.Range(0, Common.hairColors.Length);
 
 
 
@@ -448,15 +448,15 @@ public class MultiMenuController : MonoBehaviour {
         Packet_PlayerInfo packetPlayerInfo = new Packet_PlayerInfo();
 
         packetPlayerInfo.header = PacketHeader.SendPlayerInfo.ToString();
-        packetPlayerInfo.ball = Common.mainUserInfo.equipItemIndexs[9];
-        packetPlayerInfo.hair = Common.mainUserInfo.equipItemIndexs[3];
-        packetPlayerInfo.glasses = Common.mainUserInfo.equipItemIndexs[1];
-        packetPlayerInfo.top = Common.mainUserInfo.equipItemIndexs[5];
-        packetPlayerInfo.bottom = Common.mainUserInfo.equipItemIndexs[6];
-        packetPlayerInfo.socks = Common.mainUserInfo.equipItemIndexs[7];
-        packetPlayerInfo.shoes = Common.mainUserInfo.equipItemIndexs[8];
-        packetPlayerInfo.body = Common.mainUserInfo.equipItemIndexs[2];
-        packetPlayerInfo.hairColor = Common.mainUserInfo.equipItemIndexs[4];
+        packetPlayerInfo.ball = Common.mainUserInfo.equipItemIndexs[(int)PlayerPartsType.Ball];
+        packetPlayerInfo.hair = Common.mainUserInfo.equipItemIndexs[(int)PlayerPartsType.Hair];
+        packetPlayerInfo.glasses = Common.mainUserInfo.equipItemIndexs[(int)PlayerPartsType.Glasses];
+        packetPlayerInfo.top = Common.mainUserInfo.equipItemIndexs[(int)PlayerPartsType.Top];
+        packetPlayerInfo.bottom = Common.mainUserInfo.equipItemIndexs[(int)PlayerPartsType.Bottom];
+        packetPlayerInfo.socks = Common.mainUserInfo.equipItemIndexs[(int)PlayerPartsType.Socks];
+        packetPlayerInfo.shoes = Common.mainUserInfo.equipItemIndexs[(int)PlayerPartsType.Shoes];
+        packetPlayerInfo.body = Common.mainUserInfo.equipItemIndexs[(int)PlayerPartsType.Body];
+        packetPlayerInfo.hairColor = Common.mainUserInfo.equipItemIndexs[(int)PlayerPartsType.HairColor];
         packetPlayerInfo.countryCode = Common.mainUserInfo.countryCode;
 
         NetworkManager.Instance.isSendData = true;
@@ -475,15 +475,15 @@ public class MultiMenuController : MonoBehaviour {
         Common.rivalUserInfo = new UserInfo { userUUID = Common.rivalUserInfo.userUUID };
 
         GameDataBase gameDataBase = GameDataBase.GetInstance();
-        Common.rivalUserInfo.equipItemIndexs[9] = ItemIndexOrDefault(packet_playerInfo.ball, gameDataBase.GetItemDatasByPartstype(PlayerPartsType.Ball).Length);
-        Common.rivalUserInfo.equipItemIndexs[3] = ItemIndexOrDefault(packet_playerInfo.hair, gameDataBase.GetItemDatasByPartstype(PlayerPartsType.Hair).Length);
-        Common.rivalUserInfo.equipItemIndexs[1] = ItemIndexOrDefault(packet_playerInfo.glasses, gameDataBase.GetItemDatasByPartstype(PlayerPartsType.Glasses).Length);
-        Common.rivalUserInfo.equipItemIndexs[5] = ItemIndexOrDefault(packet_playerInfo.top, gameDataBase.GetItemDatasByPartstype(PlayerPartsType.Top).Length);
-        Common.rivalUserInfo.equipItemIndexs[6] = ItemIndexOrDefault(packet_playerInfo.bottom, gameDataBase.GetItemDatasByPartstype(PlayerPartsType.Bottom).Length);
-        Common.rivalUserInfo.equipItemIndexs[7] = ItemIndexOrDefault(packet_playerInfo.socks, gameDataBase.GetItemDatasByPartstype(PlayerPartsType.Socks).Length);
-        Common.rivalUserInfo.equipItemIndexs[8] = ItemIndexOrDefault(packet_playerInfo.shoes, gameDataBase.GetItemDatasByPartstype(PlayerPartsType.Shoes).Length);
-        Common.rivalUserInfo.equipItemIndexs[2] = ItemIndexOrDefault(packet_playerInfo.body, Common.skinColors.Length);
-        Common.rivalUserInfo.equipItemIndexs[4] = ItemIndexOrDefault(packet_playerInfo.hairColor, Common.hairColors.Length);
+        Common.rivalUserInfo.equipItemIndexs[(int)PlayerPartsType.Ball] = ItemIndexOrDefault(packet_playerInfo.ball, gameDataBase.GetItemDatasByPartstype(PlayerPartsType.Ball).Length);
+        Common.rivalUserInfo.equipItemIndexs[(int)PlayerPartsType.Hair] = ItemIndexOrDefault(packet_playerInfo.hair, gameDataBase.GetItemDatasByPartstype(PlayerPartsType.Hair).Length);
+        Common.rivalUserInfo.equipItemIndexs[(int)PlayerPartsType.Glasses] = ItemIndexOrDefault(packet_playerInfo.glasses, gameDataBase.GetItemDatasByPartstype(PlayerPartsType.Glasses).Length);
+        Common.rivalUserInfo.equipItemIndexs[(int)PlayerPartsType.Top] = ItemIndexOrDefault(packet_playerInfo.top, gameDataBase.GetItemDatasByPartstype(PlayerPartsType.Top).Length);
+        Common.rivalUserInfo.equipItemIndexs[(int)PlayerPartsType.Bottom] = ItemIndexOrDefault(packet_playerInfo.bottom, gameDataBase.GetItemDatasByPartstype(PlayerPartsType.Bottom).Length);
+        Common.rivalUserInfo.equipItemIndexs[(int)PlayerPartsType.Socks] = ItemIndexOrDefault(packet_playerInfo.socks, gameDataBase.GetItemDatasByPartstype(PlayerPartsType.Socks).Length);
+        Common.rivalUserInfo.equipItemIndexs[(int)PlayerPartsType.Shoes] = ItemIndexOrDefault(packet_playerInfo.shoes, gameDataBase.GetItemDatasByPartstype(PlayerPartsType.Shoes).Length);
+        Common.rivalUserInfo.equipItemIndexs[(int)PlayerPartsType.Body] = ItemIndexOrDefault(packet_playerInfo.body, Common.skinColors.Length);
+        Common.rivalUserInfo.equipItemIndexs[(int)PlayerPartsType.HairColor] = ItemIndexOrDefault(packet_playerInfo.hairColor, Common.hairColors.Length);
         Common.rivalUserInfo.countryCode = packet_playerInfo.countryCode;
         NetworkManager.Instance.rivalCountryCode = packet_playerInfo.countryCode;
         NetworkManager.Instance.isRecvData = true;

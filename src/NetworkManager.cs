@@ -550,15 +550,15 @@ public class NetworkManager : MonoBehaviour {
             return false;
         }
 
-        equipItemIndexs[9] = ball;
-        equipItemIndexs[3] = hair;
-        equipItemIndexs[1] = glasses;
-        equipItemIndexs[5] = top;
-        equipItemIndexs[6] = bottom;
-        equipItemIndexs[7] = socks;
-        equipItemIndexs[8] = shoes;
-        equipItemIndexs[2] = body;
-        equipItemIndexs[4] = hairColor;
+        equipItemIndexs[(int)PlayerPartsType.Ball] = ball;
+        equipItemIndexs[(int)PlayerPartsType.Hair] = hair;
+        equipItemIndexs[(int)PlayerPartsType.Glasses] = glasses;
+        equipItemIndexs[(int)PlayerPartsType.Top] = top;
+        equipItemIndexs[(int)PlayerPartsType.Bottom] = bottom;
+        equipItemIndexs[(int)PlayerPartsType.Socks] = socks;
+        equipItemIndexs[(int)PlayerPartsType.Shoes] = shoes;
+        equipItemIndexs[(int)PlayerPartsType.Body] = body;
+        equipItemIndexs[(int)PlayerPartsType.HairColor] = hairColor;
         return true;
     }
 
@@ -585,15 +585,15 @@ public class NetworkManager : MonoBehaviour {
         Packet_PlayerInfo packet = new Packet_PlayerInfo();
         packet.header = PacketHeader.SendPlayerInfo.ToString();
 
-        packet.ball = Common.mainUserInfo.equipItemIndexs[9];
-        packet.hair = Common.mainUserInfo.equipItemIndexs[3];
-        packet.glasses = Common.mainUserInfo.equipItemIndexs[1];
-        packet.top = Common.mainUserInfo.equipItemIndexs[5];
-        packet.bottom = Common.mainUserInfo.equipItemIndexs[6];
-        packet.socks = Common.mainUserInfo.equipItemIndexs[7];
-        packet.shoes = Common.mainUserInfo.equipItemIndexs[8];
-        packet.body = Common.mainUserInfo.equipItemIndexs[2];
-        packet.hairColor = Common.mainUserInfo.equipItemIndexs[4];
+        packet.ball = Common.mainUserInfo.equipItemIndexs[(int)PlayerPartsType.Ball];
+        packet.hair = Common.mainUserInfo.equipItemIndexs[(int)PlayerPartsType.Hair];
+        packet.glasses = Common.mainUserInfo.equipItemIndexs[(int)PlayerPartsType.Glasses];
+        packet.top = Common.mainUserInfo.equipItemIndexs[(int)PlayerPartsType.Top];
+        packet.bottom = Common.mainUserInfo.equipItemIndexs[(int)PlayerPartsType.Bottom];
+        packet.socks = Common.mainUserInfo.equipItemIndexs[(int)PlayerPartsType.Socks];
+        packet.shoes = Common.mainUserInfo.equipItemIndexs[(int)PlayerPartsType.Shoes];
+        packet.body = Common.mainUserInfo.equipItemIndexs[(int)PlayerPartsType.Body];
+        packet.hairColor = Common.mainUserInfo.equipItemIndexs[(int)PlayerPartsType.HairColor];
         packet.countryCode = Common.mainUserInfo.countryCode;
 
         SendPacket<Packet_PlayerInfo>(packet);

@@ -32,8 +32,7 @@ public class ScorePopupController : MonoBehaviour
         pos3d = InGameManager.Instance.uiCamera.ScreenToWorldPoint(pos3d);
         pos3d.z = 0;
 
-        Vector3 pos = pos3d;
-        this.gameObject.transform.position = pos;
+        this.gameObject.transform.position = pos3d;
         this.gameObject.transform.localPosition += new Vector3(0, 130, 0);
     }
 }

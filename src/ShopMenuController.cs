@@ -40,7 +40,7 @@ public class ShopMenuController : MonoBehaviour
     public void OnClickedPartButton(GameObject selectedObject)
     {
         playerModel.transform.rotation = Quaternion.Euler(0, 180, 0);
-        selectedType = EnumUtil<PlayerPartsType>.Parse(selectedObject.name.ToString());
+        selectedType = EnumUtil<PlayerPartsType>.Parse(selectedObject.name);
         moveEndPosTrans = cameraPositions[(int)selectedType];
 
         if (null != selectedItemSubButton)
@@ -117,7 +117,7 @@ public class ShopMenuController : MonoBehaviour
         playerPartController.AllResetPlayerParts(Common.mainUserInfo.equipItemIndexs);
 
         playerModel.transform.rotation = Quaternion.Euler(0, 180, 0);
-        playerPartController.ResetBallRotate((int)Common.mainUserInfo.equipItemIndexs[9]);
+        playerPartController.ResetBallRotate((int)Common.mainUserInfo.equipItemIndexs[(int)PlayerPartsType.Ball]);
 
         preTouchXPosition = float.MaxValue;
     }
@@ -157,7 +157,7 @@ public class ShopMenuController : MonoBehaviour
 
         abilityGraph.SetLineGraph(Common.mainUserInfo.powerAbility, Common.mainUserInfo.curvedAbility, Common.mainUserInfo.accuracyAbility);
         playerModel.transform.rotation = Quaternion.Euler(0, 180, 0);
-        playerPartController.ResetBallRotate((int)Common.mainUserInfo.equipItemIndexs[9]);
+        playerPartController.ResetBallRotate((int)Common.mainUserInfo.equipItemIndexs[(int)PlayerPartsType.Ball]);
     }
 
     void _onGotoBuyDiaCoin()

@@ -18,9 +18,9 @@ public class SoundManager : MonoBehaviour
                 _instance = FindObjectOfType<SoundManager>();
                 if (!_instance)
                 {
-                    GameObject gameObject = new GameObject("SoundManager");
-                    _instance = gameObject.AddComponent<SoundManager>();
-                    DontDestroyOnLoad(gameObject);
+                    GameObject obj = new GameObject("SoundManager");
+                    _instance = obj.AddComponent<SoundManager>();
+                    DontDestroyOnLoad(obj);
                 }
             }
             return _instance;

@@ -26,10 +26,10 @@ public class TimmerController : MonoBehaviour
         remainTimmerLabel.text = ((int)((currentRemainTime + 1) / 60)).ToString("00") + ":" + ((int)(currentRemainTime + 1) % 60).ToString("00");
 
         // 남은시간이 30%보다 작을 경우 붉은색으로 표시.
-        float percent = (float)currentRemainTime / (float)maxRemainTime;
+        float percent = currentRemainTime / maxRemainTime;
         if (percent < 0.3f)
         {
-            float currentMaxRemainTime = (float)maxRemainTime * 0.3f;
+            float currentMaxRemainTime = maxRemainTime * 0.3f;
             remainTimmerLabel.color = Color.Lerp(Color.red, Color.white, currentRemainTime / currentMaxRemainTime);
         }
     }
