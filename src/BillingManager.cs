@@ -40,9 +40,9 @@ public class BillingManager : MonoBehaviour
 				_instance = UnityEngine.Object.FindObjectOfType<BillingManager>();
 				if (!_instance)
 				{
-					GameObject gameObject = new GameObject("BillingManager");
-					_instance = (gameObject.AddComponent(typeof(BillingManager)) as BillingManager);
-					UnityEngine.Object.DontDestroyOnLoad(gameObject);
+					GameObject container = new GameObject("BillingManager");
+					_instance = (container.AddComponent(typeof(BillingManager)) as BillingManager);
+					UnityEngine.Object.DontDestroyOnLoad(container);
 				}
 			}
 			return _instance;

@@ -444,7 +444,7 @@ public class Common : MonoBehaviour
             {
                 // Any exception from Parse resets the stored value to English, so the same bad
                 // value is not read on the next call.
-                langType = (LanguageType)Assets.Scripts.Util.EnumUtil<LanguageType>.Parse(lang);
+                langType = Assets.Scripts.Util.EnumUtil<LanguageType>.Parse(lang);
                 return langType;
             }
             catch (Exception e)

@@ -23,11 +23,11 @@ public class DialogController : MonoBehaviour
 
     public static void CreateDialog(string title, string context, DialogType dialogType, System.Action confirmCallback = null, System.Action cancelCallback = null, bool isExitGame = false, string buttonText = "", bool isFromIntro = false)
     {
-        GameObject DialogResources = Common.ResourceLoad("Prefabs/UI/Dialog", FileType.prefab, true) as GameObject;
-        GameObject UIRoot = GameObject.Find("UI Root (3D)");
-        DialogResources.GetComponent<DialogController>().dialogType = dialogType;
-        GameObject diallog = Instantiate(DialogResources, UIRoot.transform);
-        diallog.GetComponent<DialogController>().OpenDialog(title, context, dialogType, confirmCallback, cancelCallback, isExitGame, buttonText, isFromIntro);
+        GameObject dialogPrefab = Common.ResourceLoad("Prefabs/UI/Dialog", FileType.prefab, true) as GameObject;
+        GameObject uiRoot = GameObject.Find("UI Root (3D)");
+        dialogPrefab.GetComponent<DialogController>().dialogType = dialogType;
+        GameObject dialog = Instantiate(dialogPrefab, uiRoot.transform);
+        dialog.GetComponent<DialogController>().OpenDialog(title, context, dialogType, confirmCallback, cancelCallback, isExitGame, buttonText, isFromIntro);
     }
 
     public void OpenDialog(string title, string context, DialogType dialogType, System.Action confirmCallback = null, System.Action cancelCallback = null, bool isExitGame = false, string buttonText = "", bool isFromIntro = false)

@@ -15,9 +15,9 @@ public class FacebookManager : MonoBehaviour
 				_instance = Object.FindObjectOfType<FacebookManager>();
 				if (!_instance)
 				{
-					GameObject gameObject = new GameObject("FacebookManager");
-					_instance = (gameObject.AddComponent(typeof(FacebookManager)) as FacebookManager);
-					Object.DontDestroyOnLoad(gameObject);
+					GameObject container = new GameObject("FacebookManager");
+					_instance = (container.AddComponent(typeof(FacebookManager)) as FacebookManager);
+					Object.DontDestroyOnLoad(container);
 				}
 			}
 			return _instance;

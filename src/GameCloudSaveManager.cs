@@ -30,10 +30,10 @@ public class GameCloudSaveManager : MonoBehaviour
 				_instance = FindObjectOfType(typeof(GameCloudSaveManager)) as GameCloudSaveManager;
 				if (!_instance)
 				{
-					GameObject gameObject = new GameObject();
-					gameObject.name = "GameCloudSaveManager";
-					_instance = gameObject.AddComponent(typeof(GameCloudSaveManager)) as GameCloudSaveManager;
-					DontDestroyOnLoad(gameObject);
+					GameObject container = new GameObject();
+					container.name = "GameCloudSaveManager";
+					_instance = container.AddComponent(typeof(GameCloudSaveManager)) as GameCloudSaveManager;
+					DontDestroyOnLoad(container);
 				}
 			}
 			return _instance;

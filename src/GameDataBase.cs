@@ -51,7 +51,7 @@ public class GameDataBase
   public int multiHardUnLockStageIndex = 0;
   public int shopMenuUnLockStageIndex = 0;
 
-  private static GameDataBase _itemDataBase;
+  private static GameDataBase _instance;
 
   public GameDataBase()
   {
@@ -59,11 +59,11 @@ public class GameDataBase
 
   public static GameDataBase GetInstance()
   {
-    if (_itemDataBase == null)
+    if (_instance == null)
     {
-      _itemDataBase = new GameDataBase();
+      _instance = new GameDataBase();
     }
-    return _itemDataBase;
+    return _instance;
   }
 
   public void Initialize()

@@ -23,10 +23,10 @@ public class GameManager : MonoBehaviour
 				
 				if (!_instance)
 				{
-					GameObject gameObject = new GameObject();
-					gameObject.name = "GameManager";
-					_instance = gameObject.AddComponent(typeof(GameManager)) as GameManager;
-					DontDestroyOnLoad(gameObject);
+					GameObject container = new GameObject();
+					container.name = "GameManager";
+					_instance = container.AddComponent(typeof(GameManager)) as GameManager;
+					DontDestroyOnLoad(container);
 				}
 			}
 			return _instance;

@@ -1,6 +1,5 @@
 /*
  * Names the ways a game is played: a career stage, the mini-game, and the five multiplayer tiers.
- * Multi_0 must stay at 2, since the multiplayer code finds a tier by (int)mode - 2.
  */
 public enum GamePlayMode
 {

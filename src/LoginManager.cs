@@ -18,9 +18,9 @@ public class LoginManager : MonoBehaviour
                 _instance = FindObjectOfType<LoginManager>();
                 if (!_instance)
                 {
-                    GameObject gameObject = new GameObject("LoginManager");
-                    _instance = gameObject.AddComponent<LoginManager>();
-                    DontDestroyOnLoad(gameObject);
+                    GameObject container = new GameObject("LoginManager");
+                    _instance = container.AddComponent<LoginManager>();
+                    DontDestroyOnLoad(container);
                 }
             }
             return _instance;

@@ -323,7 +323,7 @@ public class MultiMenuController : MonoBehaviour {
         FacebookManager.Instance.LogAppEventBattle(Common.gamePlayMode);
 
         Common.currentStageData = new StageData();
-        Common.currentStageData.index = (int)Common.gamePlayMode - 2 + 100000;
+        Common.currentStageData.index = (int)Common.gamePlayMode - (int)GamePlayMode.Multi_0 + 100000;
         Common.currentStageData.limitBall = 99;
         Common.currentStageData.limitTime = 90;
         Common.currentStageData.score0 = 100000;

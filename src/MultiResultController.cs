@@ -14,7 +14,7 @@ public class MultiResultController : MonoBehaviour
 	{
 		winnerLabel.text = winnerPlayerCont.userInfo.userUUID;
 
-		int index = ((int)Common.gamePlayMode-2);
+		int index = ((int)Common.gamePlayMode-(int)GamePlayMode.Multi_0);
 
 		int rentalFee = (int)Mathf.Round(Common.multiPrize[index]*Common.multiPrizeRentalFee[index]);
 		int prize = Common.multiPrize[index] - rentalFee;

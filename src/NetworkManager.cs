@@ -164,7 +164,7 @@ public class NetworkManager : MonoBehaviour {
 		UM_GameServiceManager.OnPlayerDisconnected +=OnPlayerDisconnected;
 
         int variant = 0;
-        if((int)Common.gamePlayMode > 2)
+        if((int)Common.gamePlayMode > (int)GamePlayMode.Multi_0)
         {
             variant = 6;
         }
@@ -357,7 +357,7 @@ public class NetworkManager : MonoBehaviour {
             myPlayerNo_GK = 1;
             rivalPlayerNo_GK = 2;
 
-            MultiMenuController multiMenuController = MainLobbyManager._instance.mainMenuGroups[2].GetComponent<MultiMenuController>();
+            MultiMenuController multiMenuController = MainLobbyManager._instance.mainMenuGroups[(int)MainMenu.MULTI].GetComponent<MultiMenuController>();
             multiMenuController.playerFlags[1].gameObject.SetActive(true);
             multiMenuController.playerNameLabels[1].text = Common.rivalUserInfo.userUUID;
             multiMenuController.playerFlags[1].mainTexture = Common.ResourceLoad("Graphics/Texture/WorldFlags/" + CountryCodeDatabase.GetNationalFlagName(rivalCountryCode), FileType.prefab) as Texture;
@@ -399,7 +399,7 @@ public class NetworkManager : MonoBehaviour {
         
     }
 
-    void HandleActionPlayerAcceptedInvitation (GK_MatchType math, GK_Invite invite) {
+    void HandleActionPlayerAcceptedInvitation (GK_MatchType matchType, GK_Invite invite) {
         ISN_Logger.Log("HandleActionPlayerAcceptedInvitation");
         GameCenter_RTM.Instance.StartMatchWithInvite(invite);
     }

@@ -364,7 +364,7 @@ public class SettingContainer : MonoBehaviour {
 
 		Common.mainUserInfo.SaveData();
 		MainLobbyManager._instance.CheckButtomMenuUnLock();
-		MainLobbyManager._instance.mainMenuGroups[1].GetComponent<CareerMenuController>().ResetStageGroups();
+		MainLobbyManager._instance.mainMenuGroups[(int)MainMenu.STAGE].GetComponent<CareerMenuController>().ResetStageGroups();
 		debugStageClearStepLabel.text = "STAGE " + (Common.mainUserInfo.currentStageIndex + 1) + "\nClear";
 	}
 	public void OnClearStage () {
@@ -376,7 +376,7 @@ public class SettingContainer : MonoBehaviour {
 		Common.mainUserInfo.currentStageIndex++;
 		Common.mainUserInfo.SaveData();
 		MainLobbyManager._instance.CheckButtomMenuUnLock();
-		MainLobbyManager._instance.mainMenuGroups[1].GetComponent<CareerMenuController>().ResetStageGroups();
+		MainLobbyManager._instance.mainMenuGroups[(int)MainMenu.STAGE].GetComponent<CareerMenuController>().ResetStageGroups();
 		debugStageClearStepLabel.text = "STAGE " + (Common.mainUserInfo.currentStageIndex + 1) + "\nClear";
 	}
 	public void OnInitStage () {
@@ -386,7 +386,7 @@ public class SettingContainer : MonoBehaviour {
 		}
 		Common.mainUserInfo.SaveData();
 		MainLobbyManager._instance.CheckButtomMenuUnLock();
-		MainLobbyManager._instance.mainMenuGroups[1].GetComponent<CareerMenuController>().ResetStageGroups();
+		MainLobbyManager._instance.mainMenuGroups[(int)MainMenu.STAGE].GetComponent<CareerMenuController>().ResetStageGroups();
 		debugStageClearStepLabel.text = "STAGE " + (Common.mainUserInfo.currentStageIndex + 1) + "\nClear";
 	}
 

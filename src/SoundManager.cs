@@ -18,9 +18,9 @@ public class SoundManager : MonoBehaviour
                 _instance = FindObjectOfType<SoundManager>();
                 if (!_instance)
                 {
-                    GameObject obj = new GameObject("SoundManager");
-                    _instance = obj.AddComponent<SoundManager>();
-                    DontDestroyOnLoad(obj);
+                    GameObject container = new GameObject("SoundManager");
+                    _instance = container.AddComponent<SoundManager>();
+                    DontDestroyOnLoad(container);
                 }
             }
             return _instance;

@@ -46,15 +46,15 @@ public class UserInfo
     public ObscuredBool achievementFirstMiss = false;
 
     // All item can have max 32 item,
-    public ObscuredInt[] haveItems = new ObscuredInt[10];   // You have
-    public ObscuredInt[] equipItemIndexs = new ObscuredInt[10];   //Equiped item index
+    public ObscuredInt[] haveItems = new ObscuredInt[(int)PlayerPartsType.Count];   // You have
+    public ObscuredInt[] equipItemIndexs = new ObscuredInt[(int)PlayerPartsType.Count];   //Equiped item index
 
     public int powerAbility
     {
         get
         {
             int tempAbility = 0;
-            for (PlayerPartsType p = PlayerPartsType.Start; (int)p < 10; p = (PlayerPartsType)((int)p + 1))
+            for (PlayerPartsType p = PlayerPartsType.Start; p < PlayerPartsType.Count; ++p)
             {
                 if (GameDataBase.GetInstance().itemdatas.ContainsKey(p) == false)
                     continue;
@@ -70,7 +70,7 @@ public class UserInfo
         get
         {
             int tempAbility = 0;
-            for (PlayerPartsType p = PlayerPartsType.Start; (int)p < 10; p = (PlayerPartsType)((int)p + 1))
+            for (PlayerPartsType p = PlayerPartsType.Start; p < PlayerPartsType.Count; ++p)
             {
                 if (GameDataBase.GetInstance().itemdatas.ContainsKey(p) == false)
                     continue;
@@ -86,7 +86,7 @@ public class UserInfo
         get
         {
             int tempAbility = 0;
-            for (PlayerPartsType p = PlayerPartsType.Start; (int)p < 10; p = (PlayerPartsType)((int)p + 1))
+            for (PlayerPartsType p = PlayerPartsType.Start; p < PlayerPartsType.Count; ++p)
             {
                 if (GameDataBase.GetInstance().itemdatas.ContainsKey(p) == false)
                     continue;
@@ -104,7 +104,7 @@ public class UserInfo
             stageStars[i] = 0;
         }
 
-        for (int i = 0; i < 10; ++i)
+        for (int i = 0; i < (int)PlayerPartsType.Count; ++i)
         {
             haveItems[i] = 0;
             equipItemIndexs[i] = 0;
