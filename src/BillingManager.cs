@@ -328,40 +328,40 @@ public class BillingManager : MonoBehaviour
 		{
 			InGameManager.Instance.loadingUI.SetActive(false);
 		}
-		string text = string.Empty;
-		if (restoreCashSum > 0 && text != string.Empty)
+		string restoredItemsText = string.Empty;
+		if (restoreCashSum > 0 && restoredItemsText != string.Empty)
 		{
-			text += string.Format(", " + StringDatabase.GetString("UI_RestorePurchasesCash"), Assets.Scripts.Util.FMUtil.FormatComma(restoreCashSum));
+			restoredItemsText += string.Format(", " + StringDatabase.GetString("UI_RestorePurchasesCash"), Assets.Scripts.Util.FMUtil.FormatComma(restoreCashSum));
 		}
-		else if (restoreCashSum > 0 && text == string.Empty)
+		else if (restoreCashSum > 0 && restoredItemsText == string.Empty)
 		{
-			text += string.Format(StringDatabase.GetString("UI_RestorePurchasesCash"), Assets.Scripts.Util.FMUtil.FormatComma(restoreCashSum));
+			restoredItemsText += string.Format(StringDatabase.GetString("UI_RestorePurchasesCash"), Assets.Scripts.Util.FMUtil.FormatComma(restoreCashSum));
 		}
 		foreach (PackageData restorePackageData in restorePackageDatas)
 		{
-			if (text != string.Empty)
+			if (restoredItemsText != string.Empty)
 			{
-				text = text + ", " + StringDatabase.GetString("PACKAGE_DESC_" + restorePackageData.index);
+				restoredItemsText = restoredItemsText + ", " + StringDatabase.GetString("PACKAGE_DESC_" + restorePackageData.index);
 			}
-			else if (text == string.Empty)
+			else if (restoredItemsText == string.Empty)
 			{
-				text = StringDatabase.GetString("PACKAGE_DESC_" + restorePackageData.index);
+				restoredItemsText = StringDatabase.GetString("PACKAGE_DESC_" + restorePackageData.index);
 			}
 		}
-		DialogController.CreateDialog(StringDatabase.GetString("UI_RestorePurchasesCompleteTitle"), string.Format(StringDatabase.GetString("UI_RestorePurchasesCompleteDesc"), text) + " \n" + endCloudSaveResultDesc, DialogController.DialogType.CONFIRM, null, null, false, string.Empty, false);
+		DialogController.CreateDialog(StringDatabase.GetString("UI_RestorePurchasesCompleteTitle"), string.Format(StringDatabase.GetString("UI_RestorePurchasesCompleteDesc"), restoredItemsText) + " \n" + endCloudSaveResultDesc, DialogController.DialogType.CONFIRM, null, null, false, string.Empty, false);
 		if (MainLobbyManager._instance != null)
 		{
 			MainLobbyManager._instance.UpdateGoldCashMenu();
 		}
 		HomePlayerInfoController homePlayerInfoController = UnityEngine.Object.FindObjectOfType<HomePlayerInfoController>();
-		if (MainLobbyManager._instance != null && MainLobbyManager._instance.mainMenuGroups[0].activeInHierarchy && homePlayerInfoController != null && homePlayerInfoController.gameObject.activeInHierarchy)
+		if (MainLobbyManager._instance != null && MainLobbyManager._instance.mainMenuGroups[(int)MainMenu.HOME].activeInHierarchy && homePlayerInfoController != null && homePlayerInfoController.gameObject.activeInHierarchy)
 		{
 			homePlayerInfoController.ResetPlayer();
-			MainLobbyManager._instance.mainMenuGroups[0].GetComponent<HomeMenuController>().abilityGraph.SetLineGraph(Common.mainUserInfo.powerAbility, Common.mainUserInfo.curvedAbility, Common.mainUserInfo.accuracyAbility);
+			MainLobbyManager._instance.mainMenuGroups[(int)MainMenu.HOME].GetComponent<HomeMenuController>().abilityGraph.SetLineGraph(Common.mainUserInfo.powerAbility, Common.mainUserInfo.curvedAbility, Common.mainUserInfo.accuracyAbility);
 		}
-		else if (MainLobbyManager._instance != null && MainLobbyManager._instance.mainMenuGroups[3].activeInHierarchy)
+		else if (MainLobbyManager._instance != null && MainLobbyManager._instance.mainMenuGroups[(int)MainMenu.SHOP].activeInHierarchy)
 		{
-			MainLobbyManager._instance.mainMenuGroups[3].GetComponent<ShopMenuController>().BuyPackageReset();
+			MainLobbyManager._instance.mainMenuGroups[(int)MainMenu.SHOP].GetComponent<ShopMenuController>().BuyPackageReset();
 		}
 		isRestored = false;
 		restoreCashSum = 0;

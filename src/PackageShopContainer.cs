@@ -43,7 +43,6 @@ public class PackageShopContainer : MonoBehaviour
         }
 
         string todayString = System.DateTime.Now.ToString("yyyyMMdd");
-        string todayNoShowStatusString = Prefs.GetString(PrefsKeys.PackageTodayNoShow, "Show");
         if(Prefs.GetString(PrefsKeys.PackageTodayNoShow, "Show") == todayString && isDirect == false)
         {
             return;

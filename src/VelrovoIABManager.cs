@@ -247,20 +247,20 @@ public class VelrovoIABManager : MonoBehaviour
 
 		HomePlayerInfoController homePlayerInfoController = FindObjectOfType<HomePlayerInfoController>();
 		if (MainLobbyManager._instance != null 
-			&& MainLobbyManager._instance.mainMenuGroups[0].activeInHierarchy == true 
+			&& MainLobbyManager._instance.mainMenuGroups[(int)MainMenu.HOME].activeInHierarchy == true 
 			&& homePlayerInfoController != null 
 			&& homePlayerInfoController.gameObject.activeInHierarchy == true) 
 		{
 			homePlayerInfoController.ResetPlayer();
-			MainLobbyManager._instance.mainMenuGroups[0].GetComponent<HomeMenuController>().abilityGraph.SetLineGraph(
+			MainLobbyManager._instance.mainMenuGroups[(int)MainMenu.HOME].GetComponent<HomeMenuController>().abilityGraph.SetLineGraph(
 				Common.mainUserInfo.powerAbility,
 				Common.mainUserInfo.curvedAbility,
 				Common.mainUserInfo.accuracyAbility
 			);
 		} else if (MainLobbyManager._instance != null 
-			&& MainLobbyManager._instance.mainMenuGroups[3].activeInHierarchy == true)
+			&& MainLobbyManager._instance.mainMenuGroups[(int)MainMenu.SHOP].activeInHierarchy == true)
 		{
-			MainLobbyManager._instance.mainMenuGroups[3].GetComponent<ShopMenuController>().BuyPackageReset();
+			MainLobbyManager._instance.mainMenuGroups[(int)MainMenu.SHOP].GetComponent<ShopMenuController>().BuyPackageReset();
 		}
 	}
 
