@@ -19,7 +19,7 @@ public class GDPRController : MonoBehaviour
 
     public bool isIntro = false;
 
-    private string[] gdprCountryCodes = new string[31]
+    private string[] gdprCountryCodes = new string[]
     { "gr", "nl", "dk", "de", "lv", "ro", "lu", "lt", "mt", "be", "bg", "se", "es", "sk", "si", "ie", "ee", "gb", "at", "it", "cz", "hr", "cy", "pt", "pl", "fr", "fi", "hu", "is", "li", "no" };
 
     void Awake()

@@ -96,19 +96,19 @@ public class PlatformToolsManager : MonoBehaviour {
 		#if UNITY_IOS
 		return true;
 		#elif UNITY_ANDROID
-		AndroidJavaObject pm = null;
+		AndroidJavaObject launchIntent = null;
 		using (AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer") )
 		{
 			using (AndroidJavaObject obj_Activity = cls_UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity")) {
 				using (AndroidJavaObject obj_Context = obj_Activity.Call< AndroidJavaObject >("getApplicationContext")) {
 					using (AndroidJavaObject obj_PackageManager = obj_Context.Call< AndroidJavaObject >("getPackageManager")) {
 						try {
-							pm = obj_PackageManager.Call<AndroidJavaObject>("getLaunchIntentForPackage", bundleID);
+							launchIntent = obj_PackageManager.Call<AndroidJavaObject>("getLaunchIntentForPackage", bundleID);
 						}
 						catch(Exception e) {
 							Debug.Log ("exception" + e.Message);
 						}
-						if (pm == null) {
+						if (launchIntent == null) {
 							return false;
 						}
 						else {

@@ -249,16 +249,16 @@ public class SocialManager : MonoBehaviour
 
         if (gamePlayMode == GamePlayMode.Single_Stage)
         {
-            int totalStage = 0;
+            int totalStar = 0;
             for (int i = 0; i < Common.mainUserInfo.stageStars.Length; i++)
             {
                 if ((int)Common.mainUserInfo.stageStars[i] > 0)
                 {
-                    totalStage += (int)Common.mainUserInfo.stageStars[i];
+                    totalStar += (int)Common.mainUserInfo.stageStars[i];
                 }
             }
 
-            UM_GameServiceManager.Instance.SubmitScore(LEADERBOARD_NAME_1, totalStage);
+            UM_GameServiceManager.Instance.SubmitScore(LEADERBOARD_NAME_1, totalStar);
         }
         else if (gamePlayMode == GamePlayMode.Multi_0)
         {
